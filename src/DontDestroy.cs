@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps this object alive across scene loads.
+/// </summary>
+public class DontDestroy : MonoBehaviour {
+    void Awake() {
+        DontDestroyOnLoad(gameObject);
+    }
+}
