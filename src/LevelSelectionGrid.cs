@@ -627,6 +627,8 @@ public class LevelSelectionGrid : MonoBehaviour
             nextPageInd.SetActive (true);
         }
 
+        // Clears the pulse of the page shown before.
+        iTween.Stop(nextPageInd);
         if (levelPageNum <= 4)
         {
             worldStars.text = totalStars.ToString();
@@ -637,9 +639,6 @@ public class LevelSelectionGrid : MonoBehaviour
                 iTween.ScaleFrom(nextPageInd, iTween.Hash("y", 1f, "x", 1f, "delay",3.0f, "time", 0.5f, "oncomplete", "animateSelectedLevel", "oncompletetarget", gameObject, "looptype", "loop"));
             }
         }
-            // This Stop runs right after the pulse above is added on the same object, so it ends
-            // the iTween animations on nextPageInd for every page.
-            iTween.Stop(nextPageInd);
             backgroundPanel.transform.GetComponent<Image>().sprite = backImages[levelPageNum - 1];
             if (levelPageNum - 1 == 0)
             {

@@ -19,6 +19,17 @@ public class OscilloData
 	public int[] scores = new int[100];
 	public bool[] rewardsGivenAway = new bool[2];
 
+	// Kept by GameManager.Save beside the fields above; stars, like scores, by level - 1.
+	public int[] stars = new int[100];
+	public bool[] smallStarsOpened = new bool[4];
+	public bool[] largeStarsOpened = new bool[4];
+	public int happyBubbleMonstersCountAch;
+	public int[] happyBubbleMonstersCountAchVerify = new int[5];
+	public int[] worldCompleteAchVerify = new int[4];
+	public int[] stars75ListAchVerify = new int[4];
+	public int[] spikyBeatenCountAchVerify = new int[1];
+	public int[] happyMagicMonstersCountAchVerify = new int[1];
+
 	public OscilloData()
 	{
 		currLevel = 1;

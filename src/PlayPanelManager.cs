@@ -647,10 +647,9 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
                         {
                             spikyPupil = grandChild.gameObject;
                         }
-                        // A child named "mouth_1" also contains "mouth", so it is assigned to
-                        // spikyMouth1 as well. Which child ends up in each field depends on child
-                        // order.
-                        if (grandChild.gameObject.name.Contains("mouth"))
+                        // "mouth_1" also contains "mouth", so plain "mouth" matches only the
+                        // other child, whatever the child order.
+                        if (grandChild.gameObject.name.Contains("mouth") && !grandChild.gameObject.name.Contains("mouth_1"))
                         {
                             spikyMouth1 = grandChild.gameObject;
                         }

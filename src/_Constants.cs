@@ -1,0 +1,4 @@
+// Named by the scripts' "using _Constants;"; it holds nothing.
+namespace _Constants
+{
+}
