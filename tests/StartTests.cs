@@ -4,7 +4,8 @@ using Xunit;
 
 public class StartTests : GameTest
 {
-    static void RegisterMain()
+    /// <summary>MAIN as the menu scene holds it: the store object, the sound player and the menu canvas.</summary>
+    internal static void RegisterMain()
     {
         UnityHost.RegisterScene("MAIN", () =>
         {
@@ -47,5 +48,67 @@ public class StartTests : GameTest
         Assert.Equal("MAIN", ActiveScene);
         Assert.False(Game.launch);
         Assert.Contains(Game.GetComponents<AudioSource>(), a => a.isPlaying);
+    }
+
+    [Theory]
+    [InlineData(true, 1)]
+    [InlineData(false, 0)]
+    public void MonsterLoaderPlaysTheLoadingSoundThenThePlayScene(bool soundEnabled, int sounds)
+    {
+        MonoSoundPlayer player = null;
+        UnityHost.RegisterScene("MONSTERLOADERSCENE", () =>
+        {
+            new GameObject("Loader").AddComponent<MonsterLoader>();
+            player = new GameObject("SoundPlayer").AddComponent<MonoSoundPlayer>();
+            player.monsterLoading = new AudioClip();
+        });
+        Game.setLevel(4);
+        Game.soundEnabled = soundEnabled;
+        Load("MONSTERLOADERSCENE");
+        UnityHost.Frame();
+        Assert.Equal(sounds, player.audio.oneShots);
+
+        UnityHost.Run(2.5f);
+        Assert.Equal("MONSTERLOADERSCENE", ActiveScene);
+        UnityHost.Run(0.6f);
+        Assert.Equal("PLAYSCENE", ActiveScene);
+        Assert.Equal(4, Game.selectedLevel);
+    }
+
+    [Fact]
+    public void ProgressAndSettingsAreKeptAfterARestart()
+    {
+        Game.setLevel(7);
+        Game.updateScore(100, 3);
+        Game.smallStarsOpened[1] = true;
+        Game.largeStarsOpened[2] = true;
+        Game.soundEnabled = false;
+        Game.musicEnabled = false;
+        Game.launch = false;
+        Game.setMaxLevel(7);
+
+        Restart();
+        Assert.Equal(7, Game.selectedLevel);
+        Assert.Equal(7, Game.maxLevelAchieved);
+        Assert.Equal(4900, Game.gScores[6]);
+        Assert.Equal(3, Game.gStars[6]);
+        Assert.Equal(3, Game.worldStars[0]);
+        Assert.Equal(new[] { true, true, false, false }, Game.smallStarsOpened);
+        Assert.Equal(new[] { true, false, true, false }, Game.largeStarsOpened);
+        Assert.False(Game.soundEnabled);
+        Assert.False(Game.musicEnabled);
+        Assert.False(Game.launch);
+    }
+
+    [Fact]
+    public void AnAchievementReportedBeforeARestartIsNotReportedAgain()
+    {
+        Game.setMaxLevel(25);
+        Assert.Equal(new[] { "World 1 complete!" }, Game.achievementsUnlockedDisplay);
+
+        Restart();
+        Game.setMaxLevel(26);
+        Assert.Empty(Game.achievementsUnlockedDisplay);
+        Assert.DoesNotContain(UnityHost.Log, line => line.Contains("WORLD_1_COMPLETE"));
     }
 }

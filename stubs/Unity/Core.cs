@@ -166,8 +166,11 @@ namespace UnityEngine
             return found.ToArray();
         }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+        // The object's own component is found even while the object is inactive; the level map relies on it.
         public T GetComponentInChildren<T>(bool includeInactive)
         {
+            T own = GetComponent<T>();
+            if (own != null) return own;
             T[] all = GetComponentsInChildren<T>(includeInactive);
             return all.Length > 0 ? all[0] : default(T);
         }

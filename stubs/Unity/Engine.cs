@@ -238,7 +238,8 @@ namespace UnityEngine
         {
             MonoBehaviour b = c as MonoBehaviour;
             c.destroyed = true;
-            if (b == null) return;
+            // Not b == null: a destroyed object compares equal to null.
+            if (ReferenceEquals(b, null)) return;
             behaviours.Remove(b);
             coroutines.RemoveAll(co => co.owner == b);
             invokes.RemoveAll(i => i.owner == b);
@@ -446,6 +447,7 @@ namespace UnityEngine
                 if (c is Transform || c.destroyed) continue;
                 Component copy = (Component)Activator.CreateInstance(c.GetType(), true);
                 copy.go = go;
+                if (copy is Behaviour) ((Behaviour)copy).enabled = ((Behaviour)c).enabled;
                 go.components.Add(copy);
                 if (copy is MonoBehaviour) behaviours.Add((MonoBehaviour)copy);
                 map[c] = copy;

@@ -84,13 +84,13 @@ namespace UnityEngine.SocialPlatforms
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            Debug.Log("Social.ReportProgress " + achievementID + " " + progress + ": not signed in");
+            Debug.Log(GetType().Name + ".ReportProgress " + achievementID + " " + progress + ": not signed in");
             callback(false);
         }
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
-            Debug.Log("Social.ReportScore " + score + " " + board + ": not signed in");
+            Debug.Log(GetType().Name + ".ReportScore " + score + " " + board + ": not signed in");
             callback(false);
         }
 
@@ -101,12 +101,12 @@ namespace UnityEngine.SocialPlatforms
 
         public void ShowAchievementsUI()
         {
-            Debug.Log("Social.ShowAchievementsUI");
+            Debug.Log(GetType().Name + ".ShowAchievementsUI");
         }
 
         public void ShowLeaderboardUI()
         {
-            Debug.Log("Social.ShowLeaderboardUI");
+            Debug.Log(GetType().Name + ".ShowLeaderboardUI");
         }
     }
 }

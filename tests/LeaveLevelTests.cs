@@ -1,0 +1,117 @@
+using System.Linq;
+using Soomla.Store;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Leaving a level from the play panel, and the buttons of the game over panel.</summary>
+public class LeaveLevelTests : GameTest
+{
+    static AlertManager Alert() { return Object.FindObjectOfType<AlertManager>(); }
+
+    /// <summary>Two balls set off and touch: the level is lost and the failure panel comes up.</summary>
+    static void Lose(LevelManager level)
+    {
+        level.balls[0].GetComponent<BallController>().onMouseUp();
+        level.balls[1].GetComponent<BallController>().onMouseUp();
+        PlayScene.Touch(level.balls[0], level.balls[1]);
+        UnityHost.Run(1.5f);
+    }
+
+    /// <summary>While playing, home and map ask first with time paused; after game over they leave at once. Only
+    /// the way to the map keeps the level panel for the next level.</summary>
+    [Theory]
+    [InlineData("homePressed", false, "MAIN")]
+    [InlineData("mapPressed", false, "LEVELSELECTSCENE")]
+    [InlineData("homePressed", true, "MAIN")]
+    [InlineData("mapPressed", true, "LEVELSELECTSCENE")]
+    public void LeavingALevelAsksFirstWhilePlaying(string button, bool gameOver, string scene)
+    {
+        LevelManager level = PlayScene.Start(10);
+        PlayPanelManager hud = level.ppmScript;
+        if (gameOver)
+        {
+            Lose(level);
+        }
+        hud.SendMessage(button);
+        UnityHost.Frame();
+        if (!gameOver)
+        {
+            Assert.Equal("PLAYSCENE", ActiveScene);
+            Assert.True(Alert().abortGamePanel.activeSelf && Alert().abortOkPanel.activeSelf);
+            Assert.Equal(0f, Time.timeScale);
+            Alert().onAbortGameOk();
+            UnityHost.Frame();
+        }
+        Assert.Null(Alert());
+        Assert.Equal(scene, ActiveScene);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(!gameOver && scene == "LEVELSELECTSCENE", (bool)hud);
+    }
+
+    /// <summary>After a win of level 10: retry replays it, map shows the map, next plays level 11.</summary>
+    [Theory]
+    [InlineData("retryPressed", "PLAYSCENE", 10)]
+    [InlineData("mapPressed", "LEVELSELECTSCENE", 10)]
+    [InlineData("nextLevelPressed", "PLAYSCENE", 11)]
+    public void TheGameOverPanelReplaysShowsTheMapOrPlaysTheNextLevel(string button, string scene, int selected)
+    {
+        LevelManager level = PlayScene.Start(10);
+        PlayScene.Win(level);
+        GameObject panel = level.ppmScript.gameOverPanel;
+        Assert.True(panel.activeInHierarchy);
+
+        panel.SendMessage(button);
+        UnityHost.Run(1.3f);
+        Assert.Equal(scene, ActiveScene);
+        Assert.Equal(selected, Game.selectedLevel);
+        Assert.False(level);
+        if (scene == "PLAYSCENE")
+        {
+            Assert.Equal(selected.ToString(), Object.FindObjectOfType<LevelManager>().ppmScript.currentLevel.text);
+        }
+    }
+
+    [Fact]
+    public void CloseHidesTheGameOverPanel()
+    {
+        LevelManager level = PlayScene.Start(10);
+        Lose(level);
+        PlayPanelManager hud = level.ppmScript;
+        hud.gameOverPanel.GetComponent<GameOverManager>().closeButtonPressed();
+        Assert.True(hud.gameOverPanelAnim.GetBool("isHidden"));
+        Assert.DoesNotContain(hud.gameOverPanel.transform.Cast<Transform>(), t => t.gameObject.activeSelf);
+        Assert.Equal("PLAYSCENE", ActiveScene);
+    }
+
+    /// <summary>Next goes to the map when the level after is the first of a world's group not yet opened (26, 36,
+    /// 51, 61, 76, 86) or past the last; a level not yet beaten is played again.</summary>
+    [Theory]
+    [InlineData(25, 25, false, "LEVELSELECTSCENE", 26)]
+    [InlineData(25, 25, true, "PLAYSCENE", 26)]
+    [InlineData(35, 35, false, "LEVELSELECTSCENE", 36)]
+    [InlineData(50, 50, false, "LEVELSELECTSCENE", 51)]
+    [InlineData(60, 60, false, "LEVELSELECTSCENE", 61)]
+    [InlineData(75, 75, false, "LEVELSELECTSCENE", 76)]
+    [InlineData(85, 85, false, "LEVELSELECTSCENE", 86)]
+    [InlineData(30, 30, false, "PLAYSCENE", 31)]
+    [InlineData(100, 100, true, "LEVELSELECTSCENE", 100)]
+    [InlineData(10, 9, false, "PLAYSCENE", 10)]
+    public void NextGoesToTheMapWhenTheNextGroupIsLocked(int level, int max, bool opened, string scene, int selected)
+    {
+        SoomlaStore.Initialize(new OBVOVANAssets());
+        Game.launch = false;
+        Game.selectedLevel = level;
+        Game.maxLevelAchieved = max;
+        for (int world = 1; world < 4; world++)
+        {
+            Game.smallStarsOpened[world] = Game.largeStarsOpened[world] = opened;
+        }
+        GameOverManager panel = Add<GameOverManager>(new GameObject("Canvas"), "GameOverNewPanel");
+        UnityHost.Frame();
+
+        panel.nextLevelPressed();
+        UnityHost.Frame();
+        Assert.Equal(scene, ActiveScene);
+        Assert.Equal(selected, Game.selectedLevel);
+    }
+}
