@@ -42,7 +42,7 @@ public abstract class GameTest : IDisposable
 
     protected static string ActiveScene { get { return SceneManager.GetActiveScene().name; } }
 
-    protected static GameObject Child(GameObject parent, string name, params Type[] components)
+    internal static GameObject Child(GameObject parent, string name, params Type[] components)
     {
         GameObject go = new GameObject(name, components);
         go.transform.SetParent(parent.transform, false);

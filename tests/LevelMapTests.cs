@@ -19,7 +19,7 @@ public class LevelMapTests : GameTest
     void RegisterMap()
     {
         RegisterErrorPanel();
-        RegisterAlertPanel();
+        PlayScene.RegisterAlertPanel();
         UnityHost.RegisterScene("LEVELSELECTSCENE", () =>
         {
             GameObject canvas = new GameObject("Canvas", typeof(Canvas));
@@ -81,27 +81,6 @@ public class LevelMapTests : GameTest
             grid.pageSelectedIndicator = pageOn;
             grid.pageUnselectedIndicator = pageOff;
         });
-    }
-
-    /// <summary>levels/AlertPanel: AlertManager with its panels and the skip text.</summary>
-    static void RegisterAlertPanel()
-    {
-        GameObject panel = UnityHost.Prefab("AlertPanel");
-        AlertManager alert = panel.AddComponent<AlertManager>();
-        alert.snailPanel = Child(panel, "snail");
-        alert.msgPanel = Child(panel, "msg");
-        alert.yesPanel = Child(panel, "yes");
-        alert.okPanel = Child(panel, "ok");
-        alert.shieldPanel = Child(panel, "shield");
-        alert.shieldOkPanel = Child(panel, "shieldOk");
-        alert.abortGamePanel = Child(panel, "abort");
-        alert.abortOkPanel = Child(panel, "abortOk");
-        alert.skipPanel = Child(panel, "skip");
-        alert.skipOkPanel = Child(panel, "skipOk");
-        alert.skipText = Add<Text>(alert.skipPanel, "Text");
-        alert.mainPanel1 = Child(panel, "main1");
-        alert.mainPanel2 = Child(panel, "main2");
-        UnityHost.RegisterResource("levels/AlertPanel", panel);
     }
 
     /// <summary>Records a finished level the way a win does.</summary>
@@ -172,6 +151,13 @@ public class LevelMapTests : GameTest
         Assert.Equal("90", grid.smallLevelLockStarValue.text);
         Assert.Equal("110", grid.largeLevelLockStarValue.text);
         Assert.Equal("", Label(0));
+
+        // Back on page 1 the stars that page 3 hid are shown again for the played levels.
+        grid.previousPage();
+        grid.previousPage();
+        Assert.Equal("5", Label(4));
+        Assert.True(Star(4, 3).activeSelf);
+        Assert.Equal(oneStar, Star(4, 3).GetComponent<Image>().sprite);
 
         grid.onHomeButtonClick();
         UnityHost.Frame();
@@ -374,7 +360,7 @@ public class LevelMapTests : GameTest
     {
         SoomlaStore.Initialize(new OBVOVANAssets());
         StoreInventory.GiveItem("skips", 1);
-        RegisterAlertPanel();
+        PlayScene.RegisterAlertPanel();
         Progress(skippedLevel - 1);
         GameObject alert = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("levels/AlertPanel", typeof(GameObject)));
         alert.SendMessage("TheStart", _Enums.AlertType.SKIP);

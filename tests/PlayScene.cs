@@ -82,15 +82,26 @@ public static class PlayScene
         Prefab("levels/HelpScreenPrefab", typeof(Image));
 
         // Spiky's mouth comes before mouth_1, the order that once left both fields on mouth_1 (issue 5).
-        GameObject body = C(Prefab("levels/Spiky"), "body");
-        C(body, "pupil");
-        C(body, "mouth", typeof(Image));
-        C(body, "mouth_1", typeof(Image)).SetActive(false);
-        C(body, "shine").SetActive(false);
+        GameObject body = GameTest.Child(Prefab("levels/Spiky"), "body");
+        GameTest.Child(body, "pupil");
+        GameTest.Child(body, "mouth", typeof(Image));
+        GameTest.Child(body, "mouth_1", typeof(Image)).SetActive(false);
+        GameTest.Child(body, "shine").SetActive(false);
 
         GameObject help = Prefab("levels/HelpPanel_new");
         help.AddComponent<HelpManager>().msg = Text(help, "Text");
 
+        RegisterAlertPanel();
+
+        // The store object that MAIN keeps: IAPHandler sets the store up.
+        GameObject store = new GameObject("Store");
+        store.AddComponent<IAPHandler>();
+        UnityEngine.Object.DontDestroyOnLoad(store);
+    }
+
+    /// <summary>levels/AlertPanel: AlertManager with its panels and the skip text.</summary>
+    public static void RegisterAlertPanel()
+    {
         GameObject alertPanel = Prefab("levels/AlertPanel");
         AlertManager alert = alertPanel.AddComponent<AlertManager>();
         GameObject[] p = Children(alertPanel, "main1", "main2", "msg", "yes", "ok", "snail", "shield", "shieldOk", "abort",
@@ -108,11 +119,6 @@ public static class PlayScene
         alert.skipPanel = p[10];
         alert.skipOkPanel = p[11];
         alert.skipText = Text(p[10], "Text");
-
-        // The store object that MAIN keeps: IAPHandler sets the store up.
-        GameObject store = new GameObject("Store");
-        store.AddComponent<IAPHandler>();
-        UnityEngine.Object.DontDestroyOnLoad(store);
     }
 
     /// <summary>A level layout: a canvas with red_pend_i (BallPath, BallObject tagged Ball with ballImg and its eyes)
@@ -126,11 +132,11 @@ public static class PlayScene
         GameObject first = null;
         for (int i = 1; i <= balls; i++)
         {
-            GameObject pend = C(canvas, "red_pend_" + i);
-            GameObject path = C(pend, "BallPath", typeof(Image));
-            GameObject ball = C(pend, "BallObject", typeof(CircleCollider2D));
+            GameObject pend = GameTest.Child(canvas, "red_pend_" + i);
+            GameObject path = GameTest.Child(pend, "BallPath", typeof(Image));
+            GameObject ball = GameTest.Child(pend, "BallObject", typeof(CircleCollider2D));
             ball.tag = "Ball";
-            C(C(ball, "ballImg", typeof(Image)), "eyes", typeof(Image));
+            GameTest.Child(GameTest.Child(ball, "ballImg", typeof(Image)), "eyes", typeof(Image));
             BallController controller = ball.AddComponent<BallController>();
             controller.ballPath = path;
             BallCollide collide = ball.AddComponent<BallCollide>();
@@ -138,13 +144,13 @@ public static class PlayScene
             collide.explosion = explosion;
             first = first ?? ball;
         }
-        GameObject stars = C(canvas, "StarPoints_Panel");
+        GameObject stars = GameTest.Child(canvas, "StarPoints_Panel");
         stars.AddComponent<StarManager>();
         GameObject effect = UnityHost.Prefab("StarEffect");
         for (int i = 1; i <= 3; i++)
         {
-            GameObject star = C(stars, "StarPoint" + i, typeof(Image), typeof(CircleCollider2D));
-            C(star, "shine", typeof(Image));
+            GameObject star = GameTest.Child(stars, "StarPoint" + i, typeof(Image), typeof(CircleCollider2D));
+            GameTest.Child(star, "shine", typeof(Image));
             StarPointCollider point = star.AddComponent<StarPointCollider>();
             point.ballObj = first;
             point.starEffect = effect;
@@ -156,51 +162,51 @@ public static class PlayScene
     {
         GameObject panel = UnityHost.Prefab("LevelPanel");
         PlayPanelManager p = panel.AddComponent<PlayPanelManager>();
-        GameObject top = C(panel, "TopPanel");
-        foreach (GameObject slot in Children(C(top, "Stars"), "slot1", "slot2", "slot3"))
+        GameObject top = GameTest.Child(panel, "TopPanel");
+        foreach (GameObject slot in Children(GameTest.Child(top, "Stars"), "slot1", "slot2", "slot3"))
         {
-            C(slot, "full", typeof(Image)).SetActive(false);
+            GameTest.Child(slot, "full", typeof(Image)).SetActive(false);
         }
         p.currentLevel = Text(top, "Level");
-        p.timerPanel = C(top, "Timer");
-        p.timerImage = C(p.timerPanel, "Fill", typeof(Image)).GetComponent<Image>();
+        p.timerPanel = GameTest.Child(top, "Timer");
+        p.timerImage = GameTest.Child(p.timerPanel, "Fill", typeof(Image)).GetComponent<Image>();
         p.timerText = Text(p.timerPanel, "Seconds");
-        p.snailImage = C(top, "SnailIcon", typeof(Image));
-        p.levelMapButton = C(top, "MapButton");
-        p.backButton = C(top, "BackButton");
-        p.bottomPanel = C(panel, "Bottom");
+        p.snailImage = GameTest.Child(top, "SnailIcon", typeof(Image));
+        p.levelMapButton = GameTest.Child(top, "MapButton");
+        p.backButton = GameTest.Child(top, "BackButton");
+        p.bottomPanel = GameTest.Child(panel, "Bottom");
         p.snail = Booster(p.bottomPanel, "snail");
         p.shield = Booster(p.bottomPanel, "shield");
         p.skip = Booster(p.bottomPanel, "skip");
         p.snailsAvailable = Text(p.snail, "Count");
         p.shieldsAvailable = Text(p.shield, "Count");
         p.skipsAvailable = Text(p.skip, "Count");
-        p.levelMap = C(p.bottomPanel, "Map");
-        p.backgroundPanel = C(panel, "Background", typeof(Image));
-        p.waveObj = C(panel, "Wave", typeof(Image));
-        p.swirl = C(panel, "Swirl");
+        p.levelMap = GameTest.Child(p.bottomPanel, "Map");
+        p.backgroundPanel = GameTest.Child(panel, "Background", typeof(Image));
+        p.waveObj = GameTest.Child(panel, "Wave", typeof(Image));
+        p.swirl = GameTest.Child(panel, "Swirl");
         p.particlesSystems = Particles(panel, 4);
-        p.blockClickPanelObj = C(panel, "BlockClick", typeof(Image));
+        p.blockClickPanelObj = GameTest.Child(panel, "BlockClick", typeof(Image));
         p.blockClickPanelObj.SetActive(false);
-        C(panel, "collision_effects");
+        GameTest.Child(panel, "collision_effects");
 
-        GameObject over = C(panel, "GameOverNewPanel", typeof(Animator));
+        GameObject over = GameTest.Child(panel, "GameOverNewPanel", typeof(Animator));
         over.SetActive(false);
         GameOverManager manager = over.AddComponent<GameOverManager>();
         p.gameOverPanel = over;
         p.gameOverPanelAnim = over.GetComponent<Animator>();
-        p.gameOverPanelBack = C(over, "Back", typeof(Image));
-        p.successShineImage = C(over, "Shine");
-        GameObject success = p.successGameOverPanel = C(over, "SuccessPanelWithRecord");
-        p.failGameOverPanel = C(over, "FailurePanel");
-        manager.stars = C(success, "Stars");
+        p.gameOverPanelBack = GameTest.Child(over, "Back", typeof(Image));
+        p.successShineImage = GameTest.Child(over, "Shine");
+        GameObject success = p.successGameOverPanel = GameTest.Child(over, "SuccessPanelWithRecord");
+        p.failGameOverPanel = GameTest.Child(over, "FailurePanel");
+        manager.stars = GameTest.Child(success, "Stars");
         Text(manager.stars, "Score");
         Children(manager.stars, "star1", "star2", "star3");
-        manager.backgroundPanel = C(success, "Background", typeof(Image));
+        manager.backgroundPanel = GameTest.Child(success, "Background", typeof(Image));
         manager.backImages = new Sprite[4];
-        p.timePanel = C(success, "TimePanel");
+        p.timePanel = GameTest.Child(success, "TimePanel");
         Text(p.timePanel, "Value");
-        p.scorePanel = C(success, "ScorePanel");
+        p.scorePanel = GameTest.Child(success, "ScorePanel");
         Text(p.scorePanel, "Value");
         GameObject[] s = Children(success, "tube1", "tube2", "bubblesLeft", "bubblesRight", "NewRecord", "Record", "Crown",
             "TextPanel", "TextPanelLaunch", "Options", "OptionsLaunch");
@@ -217,7 +223,7 @@ public static class PlayScene
         Text(s[8], "Message");
         p.optionsObj = s[9];
         p.optionsLaunchObj = s[10];
-        p.rewardsPanel = C(success, "Rewards");
+        p.rewardsPanel = GameTest.Child(success, "Rewards");
         Children(p.rewardsPanel, "BackgroundImage", "crown_right");
         Text(p.rewardsPanel, "reward_coins");
         Children(p.rewardsPanel, "reward_snail", "reward_shield", "reward_skip");
@@ -227,8 +233,8 @@ public static class PlayScene
 
     static GameObject Booster(GameObject parent, string name)
     {
-        GameObject booster = C(parent, name, typeof(Image), typeof(Button));
-        C(booster, name + "_image", typeof(Image));
+        GameObject booster = GameTest.Child(parent, name, typeof(Image), typeof(Button));
+        GameTest.Child(booster, name + "_image", typeof(Image));
         return booster;
     }
 
@@ -237,7 +243,7 @@ public static class PlayScene
         ParticleSystem[] systems = new ParticleSystem[count];
         for (int i = 0; i < count; i++)
         {
-            systems[i] = C(parent, "Particles" + i, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            systems[i] = GameTest.Child(parent, "Particles" + i, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
         }
         return systems;
     }
@@ -256,18 +262,11 @@ public static class PlayScene
     /// <summary>Children with an Image each (scripts are added after parenting, so that they do not wake).</summary>
     static GameObject[] Children(GameObject parent, params string[] names)
     {
-        return Array.ConvertAll(names, name => C(parent, name, typeof(Image)));
+        return Array.ConvertAll(names, name => GameTest.Child(parent, name, typeof(Image)));
     }
 
     static Text Text(GameObject parent, string name)
     {
-        return C(parent, name, typeof(Text)).GetComponent<Text>();
-    }
-
-    static GameObject C(GameObject parent, string name, params Type[] components)
-    {
-        GameObject go = new GameObject(name, components);
-        go.transform.SetParent(parent.transform, false);
-        return go;
+        return GameTest.Child(parent, name, typeof(Text)).GetComponent<Text>();
     }
 }
