@@ -241,8 +241,8 @@ namespace UnityEngine
             // Not b == null: a destroyed object compares equal to null.
             if (ReferenceEquals(b, null)) return;
             behaviours.Remove(b);
-            coroutines.RemoveAll(co => co.owner == b);
-            invokes.RemoveAll(i => i.owner == b);
+            coroutines.RemoveAll(co => ReferenceEquals(co.owner, b));
+            invokes.RemoveAll(i => ReferenceEquals(i.owner, b));
             if (b.awoken) Call(b, "OnDestroy");
         }
 
