@@ -1,6 +1,7 @@
 // The host's part of a start, as Unity's player would do it: MAIN's objects are registered (scenes are engine assets
 // and are not written), MAIN is loaded, frames run, Play is pressed once, and what happened is printed.
 using System;
+using System.IO;
 using Soomla.Store;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -35,11 +36,12 @@ public static class Program
             menu.playTriangle = Child(canvas, "playTriangle");
         });
 
+        bool savedBefore = File.Exists(Path.Combine(Application.persistentDataPath, "OscilloData.json"));
         SceneManager.LoadScene("MAIN");
         UnityHost.Frame();
         UnityHost.Run(1f);
         GameManager gm = Singleton<GameManager>.Instance;
-        Console.WriteLine("saved progress: selected level " + gm.selectedLevel + ", max level " + gm.maxLevelAchieved
+        Console.WriteLine((savedBefore ? "progress saved by an earlier run: " : "new game: ") + "selected level " + gm.selectedLevel + ", max level " + gm.maxLevelAchieved
             + ", launch levels " + (gm.launch ? "not done" : "done"));
         Console.WriteLine("coins in the store: " + StoreInventory.GetItemBalance(OBVOVANAssets.JHULO_CURRENCY_ITEM_ID) + " (80 are given once, on the first launch)");
         Console.WriteLine(gm.monsterLoaderPlayed
@@ -49,6 +51,7 @@ public static class Program
         menu.playPressed();
         UnityHost.Frame();
         Console.WriteLine("Play pressed: scene now " + SceneManager.GetActiveScene().name);
+        // Saved as every level start saves it, so the next run reads it back.
         GameManager.Save();
     }
 }
