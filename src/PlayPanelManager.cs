@@ -1414,8 +1414,9 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
                 else if (GameManager.Instance.selectedLevel == 3)
                 {
                     textChild.text = "Congratulations!\nYou are all set!";
-                    // The launch sequence ends after level 3.
+                    // The launch sequence ends after level 3; saved, so the next start shows the menu.
                     GameManager.Instance.launch = false;
+                    GameManager.Save();
                 }
 
             }

@@ -111,4 +111,19 @@ public class StartTests : GameTest
         Assert.Empty(Game.achievementsUnlockedDisplay);
         Assert.DoesNotContain(UnityHost.Log, line => line.Contains("WORLD_1_COMPLETE"));
     }
+
+    [Fact]
+    public void FinishingTheLastLaunchLevelBringsTheMenuOnTheNextStart()
+    {
+        LevelManager level = PlayScene.Start(3);
+        Game.launch = true;
+        PlayScene.Win(level);
+        Assert.False(Game.launch);
+
+        Restart();
+        RegisterMain();
+        Load("MAIN");
+        Assert.Equal("MAIN", ActiveScene);
+        Assert.False(Game.launch);
+    }
 }
