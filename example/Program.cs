@@ -51,7 +51,7 @@ public static class Program
         menu.playPressed();
         UnityHost.Frame();
         Console.WriteLine("Play pressed: scene now " + SceneManager.GetActiveScene().name);
-        // Saved as every level start saves it, so the next run reads it back.
-        GameManager.Save();
+        // The player leaves the app: the game saves, so the next run reads it back.
+        UnityHost.Reset(keepSaved: true);
     }
 }

@@ -174,22 +174,22 @@ public class BlinkingEyes : MonoBehaviour {
                 GameObject eyeObj = child2.gameObject;
                 float x = eyeObj.transform.localPosition.x;
                 float y = eyeObj.transform.localPosition.y;
-                iTween.MoveTo(eyeObj, iTween.Hash("x", x + pupilX, "y", y + pupilY, "time", 0.1f, "easetype", "linear"));
-                iTween.MoveTo(eyeObj, iTween.Hash("x", x, "y", y, "time", 0.1f, "delay", 2f, "easetype", "linear"));
+                iTween.MoveTo(eyeObj, iTween.Hash("x", x + pupilX, "y", y + pupilY, "time", 0.1f, "easetype", "linear", "islocal", true));
+                iTween.MoveTo(eyeObj, iTween.Hash("x", x, "y", y, "time", 0.1f, "delay", 2f, "easetype", "linear", "islocal", true));
             } else {
                 if (child2.gameObject.name.Contains("pupil_1")) {
                     GameObject pupil_2 = child2.gameObject;
                     float x = pupil_2.transform.localPosition.x;
                     float y = pupil_2.transform.localPosition.y;
-                    iTween.MoveTo(pupil_2, iTween.Hash("x", x + pupilX, "y", y + pupilY, "time", 0.1f, "easetype", "linear"));
-                    iTween.MoveTo(pupil_2, iTween.Hash("x", x, "y", y, "time", 0.1f, "delay", 2f, "easetype", "linear"));
+                    iTween.MoveTo(pupil_2, iTween.Hash("x", x + pupilX, "y", y + pupilY, "time", 0.1f, "easetype", "linear", "islocal", true));
+                    iTween.MoveTo(pupil_2, iTween.Hash("x", x, "y", y, "time", 0.1f, "delay", 2f, "easetype", "linear", "islocal", true));
                 }
                 if (child2.gameObject.name.Contains("pupil_2")) {
                     GameObject pupil_1 = child2.gameObject;
                     float x = pupil_1.transform.localPosition.x;
                     float y = pupil_1.transform.localPosition.y;
-                    iTween.MoveTo(pupil_1, iTween.Hash("x", x + pupilX, "y", y + pupilY, "time", 0.1f, "easetype", "linear"));
-                    iTween.MoveTo(pupil_1, iTween.Hash("x", x, "y", y, "time", 0.1f, "delay", 2f, "easetype", "linear"));
+                    iTween.MoveTo(pupil_1, iTween.Hash("x", x + pupilX, "y", y + pupilY, "time", 0.1f, "easetype", "linear", "islocal", true));
+                    iTween.MoveTo(pupil_1, iTween.Hash("x", x, "y", y, "time", 0.1f, "delay", 2f, "easetype", "linear", "islocal", true));
                 }
             }
         }

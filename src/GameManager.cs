@@ -75,13 +75,14 @@ public class GameManager : Singleton<GameManager>
     public List<int> coolList = new List<int>();
     public List<int> speedDiffList = new List<int>();
 
-    // Achievements: a verify flag is 1 once its achievement has been reported.
+    // Achievements: a verify flag is 1 once the service has confirmed its achievement.
     public int[] happyBubbleMonstersCountAchVerify = new int[5];
     public int[] worldCompleteAchVerify = new int[4];
     public int[] stars75ListAchVerify = new int[4];
     public int[] spikyBeatenCountAchVerify = new int[1];
     public int[] happyMagicMonstersCountAchVerify = new int[1];
     public List<string> achievementsUnlockedDisplay = new List<string>();
+    private readonly HashSet<string> achievementsQueued = new HashSet<string>();
 
     private readonly int[] happyBubbleMonstersCounts = { 10, 50, 100, 250, 500 };
 
@@ -136,6 +137,15 @@ public class GameManager : Singleton<GameManager>
         }
     }
 
+    // A phone game is told this when the player leaves the app.
+    void OnApplicationPause(bool paused)
+    {
+        if (paused)
+        {
+            Save();
+        }
+    }
+
     public static void Save()
     {
         GameManager gm = Instance;
@@ -170,7 +180,8 @@ public class GameManager : Singleton<GameManager>
         {
             maxLevelAchieved = level;
         }
-        checkAchievements();
+        // Next frame: a magic monster tapped last is counted after the level is won.
+        Invoke("checkAchievements", 0);
         Save();
     }
 
@@ -243,6 +254,7 @@ public class GameManager : Singleton<GameManager>
         {
             levelPanel.SetActive(false);
             levelPanel.transform.SetParent(transform, false);
+            levelPanel.GetComponent<PlayPanelManager>().removeBallsAndFish();
         }
     }
 
@@ -306,6 +318,7 @@ public class GameManager : Singleton<GameManager>
 
     public void resumeMenuBackMusic()
     {
+        backMusic.Pause();
         if (musicEnabled && !menuBackMusic.isPlaying)
         {
             menuBackMusic.Play();
@@ -344,49 +357,54 @@ public class GameManager : Singleton<GameManager>
     }
 
     /// <summary>
-    /// Reports each achievement whose condition holds and that is not reported yet, and queues its
-    /// name for the level map.
+    /// Reports each achievement whose condition holds and that the service has not confirmed yet
+    /// (the report's own call sets the verify flag once it is confirmed), and queues its name for
+    /// the level map.
     /// </summary>
     void checkAchievements()
     {
+        AndroidLeaderboardManager leaderboard = Singleton<AndroidLeaderboardManager>.Instance;
         for (int i = 0; i < 5; i++)
         {
             if (happyBubbleMonstersCountAch >= happyBubbleMonstersCounts[i] && happyBubbleMonstersCountAchVerify[i] == 0)
             {
-                happyBubbleMonstersCountAchVerify[i] = 1;
-                reportAchievement("YOUR_ACHIEVEMENT_ID_HAPPY_BUBBLE_MONSTERS_" + (i + 1), happyBubbleMonstersCounts[i] + " happy bubble monsters!");
+                leaderboard.reportAchievementProgressHappyMonsters("YOUR_ACHIEVEMENT_ID_HAPPY_BUBBLE_MONSTERS_" + (i + 1), 100.0, i);
+                queueAchievement(happyBubbleMonstersCounts[i] + " happy bubble monsters!");
             }
         }
         for (int w = 0; w < 4; w++)
         {
             if (maxLevelAchieved >= 25 * (w + 1) && worldCompleteAchVerify[w] == 0)
             {
-                worldCompleteAchVerify[w] = 1;
-                reportAchievement("YOUR_ACHIEVEMENT_ID_WORLD_" + (w + 1) + "_COMPLETE", "World " + (w + 1) + " complete!");
+                leaderboard.reportAchievementProgressWorldComplete("YOUR_ACHIEVEMENT_ID_WORLD_" + (w + 1) + "_COMPLETE", 100.0, w);
+                queueAchievement("World " + (w + 1) + " complete!");
             }
             // Levels 1 and 2 have no stars, so world 1 holds 69.
             int allStars = (w == 0) ? 69 : 75;
             if (worldStars[w] >= allStars && stars75ListAchVerify[w] == 0)
             {
-                stars75ListAchVerify[w] = 1;
-                reportAchievement("YOUR_ACHIEVEMENT_ID_WORLD_" + (w + 1) + "_STARS", "All stars of world " + (w + 1) + "!");
+                leaderboard.reportAchievementProgressWorldAbsolute("YOUR_ACHIEVEMENT_ID_WORLD_" + (w + 1) + "_STARS", 100.0, w);
+                queueAchievement("All stars of world " + (w + 1) + "!");
             }
         }
         if (timerEnabled && isSuccess && spikyBeatenCountAchVerify[0] == 0)
         {
-            spikyBeatenCountAchVerify[0] = 1;
-            reportAchievement("YOUR_ACHIEVEMENT_ID_SPIKY_BEATEN", "Spiky beaten!");
+            leaderboard.reportAchievementProgressSpiky("YOUR_ACHIEVEMENT_ID_SPIKY_BEATEN", 100.0, 0);
+            queueAchievement("Spiky beaten!");
         }
         if (lHappyMagicMonsterCount > 0 && isSuccess && happyMagicMonstersCountAchVerify[0] == 0)
         {
-            happyMagicMonstersCountAchVerify[0] = 1;
-            reportAchievement("YOUR_ACHIEVEMENT_ID_HAPPY_MAGIC_MONSTERS", "Happy magic monster!");
+            leaderboard.reportAchievementProgressMagic("YOUR_ACHIEVEMENT_ID_HAPPY_MAGIC_MONSTERS", 100.0, 0);
+            queueAchievement("Happy magic monster!");
         }
     }
 
-    void reportAchievement(string id, string name)
+    // A refused report is sent again on a later win; its name is shown once.
+    void queueAchievement(string name)
     {
-        Singleton<AndroidLeaderboardManager>.Instance.reportAchievementProgress(id, 100.0);
-        achievementsUnlockedDisplay.Add(name);
+        if (achievementsQueued.Add(name))
+        {
+            achievementsUnlockedDisplay.Add(name);
+        }
     }
 }

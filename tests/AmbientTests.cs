@@ -38,9 +38,11 @@ public class AmbientTests : GameTest
             }
             case "BlinkingEyes":
             {
-                // A ball whose eyelids blink and whose pupils glance at the pendulum beside it.
+                // A ball away from the world origin whose eyelids blink and whose pupils glance at the pendulum below
+                // left of it.
                 ClickSound();
                 GameObject canvas = new GameObject("Canvas", typeof(Canvas));
+                canvas.transform.position = new Vector3(300f, 500f, 0f);
                 GameObject pend = Child(canvas, "red_pend_1");
                 Child(pend, "BallPath");
                 GameObject other = Child(canvas, "red_pend_2");
@@ -49,6 +51,7 @@ public class AmbientTests : GameTest
                 GameObject ball = Child(pend, "FrontPageBall");
                 Image lids = Add<Image>(Child(ball, "ballImg", typeof(Image)), "eye_white");
                 Transform pupil = Child(lids.gameObject, "pupil_1", typeof(Image)).transform;
+                pupil.localPosition = new Vector3(2f, 1f, 0f);
                 ball.AddComponent<FrontPageBall>();
                 ball.AddComponent<BlinkingEyes>().frontPage = true;
                 return () => Of(lids.color.a, pupil.localPosition.x);
@@ -140,6 +143,29 @@ public class AmbientTests : GameTest
         {
             Assert.Equal(last, reading());
         }
+    }
+
+    /// <summary>On the ball away from the world origin each glance moves the pupil by (-4, -3) from where it rests,
+    /// (2, 1) on the ball, and brings it back there.</summary>
+    [Fact]
+    public void BlinkingEyesGlanceOnTheBallAndComeBack()
+    {
+        Build("BlinkingEyes");
+        UnityHost.Frame();
+        Transform pupil = UnityEngine.Object.FindObjectOfType<BlinkingEyes>().transform.Find("ballImg/eye_white/pupil_1");
+        List<string> ends = new List<string> { Of(pupil.localPosition.x, pupil.localPosition.y) };
+        for (int i = 0; i < 600; i++)
+        {
+            UnityHost.Frame();
+            Assert.InRange(pupil.localPosition.x, -2.001f, 2.001f);
+            Assert.InRange(pupil.localPosition.y, -2.001f, 1.001f);
+            string now = Of(pupil.localPosition.x, pupil.localPosition.y);
+            if ((now == "2.00 1.00" || now == "-2.00 -2.00") && ends.Last() != now)
+            {
+                ends.Add(now);
+            }
+        }
+        Assert.Equal("2.00 1.00|-2.00 -2.00|2.00 1.00|-2.00 -2.00|2.00 1.00", string.Join("|", ends.Take(5)));
     }
 
     [Fact]

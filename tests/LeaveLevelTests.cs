@@ -18,7 +18,7 @@ public class LeaveLevelTests : GameTest
     }
 
     /// <summary>While playing, home and map ask first with time paused; after game over they leave at once. Only
-    /// the way to the map keeps the level panel for the next level.</summary>
+    /// the way to the map keeps the level panel for the next level. At home only the menu music plays.</summary>
     [Theory]
     [InlineData("homePressed", false, "MAIN")]
     [InlineData("mapPressed", false, "LEVELSELECTSCENE")]
@@ -27,6 +27,7 @@ public class LeaveLevelTests : GameTest
     public void LeavingALevelAsksFirstWhilePlaying(string button, bool gameOver, string scene)
     {
         LevelManager level = PlayScene.Start(10);
+        StartTests.RegisterMain();
         PlayPanelManager hud = level.ppmScript;
         if (gameOver)
         {
@@ -46,17 +47,32 @@ public class LeaveLevelTests : GameTest
         Assert.Equal(scene, ActiveScene);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(!gameOver && scene == "LEVELSELECTSCENE", (bool)hud);
+        if (scene == "MAIN")
+        {
+            UnityHost.Run(0.6f);
+            // The level music, then the menu music.
+            Assert.Equal(new[] { false, true }, Game.GetComponents<AudioSource>().Select(music => music.isPlaying));
+        }
     }
 
-    /// <summary>After a win of level 10: retry replays it, map shows the map, next plays level 11.</summary>
+    /// <summary>After a win (or a loss) of level 10: retry replays it, map shows the map, next plays level 11. The
+    /// level played next, or one picked on the map, counts only its own balls and can be won.</summary>
     [Theory]
-    [InlineData("retryPressed", "PLAYSCENE", 10)]
-    [InlineData("mapPressed", "LEVELSELECTSCENE", 10)]
-    [InlineData("nextLevelPressed", "PLAYSCENE", 11)]
-    public void TheGameOverPanelReplaysShowsTheMapOrPlaysTheNextLevel(string button, string scene, int selected)
+    [InlineData(true, "retryPressed", "PLAYSCENE", 10)]
+    [InlineData(false, "retryPressed", "PLAYSCENE", 10)]
+    [InlineData(false, "mapPressed", "LEVELSELECTSCENE", 10)]
+    [InlineData(true, "nextLevelPressed", "PLAYSCENE", 11)]
+    public void TheGameOverPanelReplaysShowsTheMapOrPlaysTheNextLevel(bool won, string button, string scene, int selected)
     {
-        LevelManager level = PlayScene.Start(10);
-        PlayScene.Win(level);
+        LevelManager level = PlayScene.Start(10, 3);
+        if (won)
+        {
+            PlayScene.Win(level);
+        }
+        else
+        {
+            Lose(level);
+        }
         GameObject panel = level.ppmScript.gameOverPanel;
         Assert.True(panel.activeInHierarchy);
 
@@ -65,10 +81,12 @@ public class LeaveLevelTests : GameTest
         Assert.Equal(scene, ActiveScene);
         Assert.Equal(selected, Game.selectedLevel);
         Assert.False(level);
-        if (scene == "PLAYSCENE")
-        {
-            Assert.Equal(selected.ToString(), Object.FindObjectOfType<LevelManager>().ppmScript.currentLevel.text);
-        }
+        LevelManager next = scene == "PLAYSCENE" ? Object.FindObjectOfType<LevelManager>() : PlayScene.Play(12);
+        Assert.Equal(Game.selectedLevel.ToString(), next.ppmScript.currentLevel.text);
+        Assert.Equal(3, next.ballsLeftToBeClicked);
+        PlayScene.Win(next);
+        Assert.True(Game.isSuccess);
+        Assert.Equal(0, next.ballsLeftToBeClicked);
     }
 
     [Fact]

@@ -325,6 +325,12 @@ public class LevelMapTests : GameTest
         Assert.True(grid.group1Levels.activeSelf);
         Assert.Null(Alert());
         Assert.Equal(1f, Time.timeScale);
+
+        Restart();
+        Assert.Equal(50, Game.maxLevelAchieved);
+        Assert.True(Game.smallStarsOpened[2]);
+        SoomlaStore.Initialize(new OBVOVANAssets());
+        Assert.Equal(0, StoreInventory.GetItemBalance("skips"));
     }
 
     [Fact]

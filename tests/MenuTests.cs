@@ -142,6 +142,14 @@ public class MenuTests : GameTest
         Assert.False(Game.musicEnabled);
         Assert.True(sound.musicDisableObj.activeSelf);
         Assert.False(MenuMusicPlays());
+
+        Restart();
+        menu = OpenMenu();
+        UnityHost.Run(0.5f);
+        Assert.False(MenuMusicPlays());
+        sound = ShowSettings(menu);
+        Assert.True(sound.soundDisableObj.activeSelf);
+        Assert.True(sound.musicDisableObj.activeSelf);
     }
 
     [Fact]
@@ -210,15 +218,27 @@ public class MenuTests : GameTest
         Assert.Contains("PlayGamesPlatform.ShowLeaderboardUI", UnityHost.Log);
     }
 
+    /// <summary>Two wins of a level whose magic monster is tapped last, past 10 happy monsters: sign-in is refused, so
+    /// each win reports both achievements again and the save keeps them unconfirmed; each name is queued once.</summary>
     [Fact]
-    public void ALevelWinReportsAReachedAchievementOnceAndQueuesIt()
+    public void LevelWinsReportReachedAchievementsUntilConfirmedAndQueueThemOnce()
     {
-        Game.setMaxLevel(25);
-        Game.setMaxLevel(26);
-        Assert.Equal(new[] { "World 1 complete!" }, Game.achievementsUnlockedDisplay);
+        GameObject layout = PlayScene.Layout(2);
+        layout.transform.GetChild(1).name = "red_pend_cool";
+        PlayScene.Register(layout);
+        Game.happyBubbleMonstersCountAch = 9;
+        PlayScene.Win(PlayScene.Play(10));
+        PlayScene.Win(PlayScene.Play(10));
+        Assert.Equal(new[] { "10 happy bubble monsters!", "Happy magic monster!" }, Game.achievementsUnlockedDisplay);
         string[] reports = UnityHost.Log.Where(line => line.Contains(".ReportProgress ")).ToArray();
-        Assert.Single(reports);
-        Assert.EndsWith(".ReportProgress YOUR_ACHIEVEMENT_ID_WORLD_1_COMPLETE 100: not signed in", reports[0]);
+        Assert.Equal(4, reports.Length);
+        Assert.Equal(2, reports.Count(line => line.EndsWith(".ReportProgress YOUR_ACHIEVEMENT_ID_HAPPY_BUBBLE_MONSTERS_1 100: not signed in")));
+        Assert.Equal(2, reports.Count(line => line.EndsWith(".ReportProgress YOUR_ACHIEVEMENT_ID_HAPPY_MAGIC_MONSTERS 100: not signed in")));
+
+        Restart();
+        Assert.Equal(13, Game.happyBubbleMonstersCountAch);
+        Assert.Equal(0, Game.happyBubbleMonstersCountAchVerify[0]);
+        Assert.Equal(0, Game.happyMagicMonstersCountAchVerify[0]);
     }
 
     [Theory]
@@ -242,6 +262,7 @@ public class MenuTests : GameTest
         Game.isSuccess = true;
 
         Game.setMaxLevel(maxLevel);
+        UnityHost.Frame();
         Assert.Equal(reached, string.Join("|", Game.achievementsUnlockedDisplay));
     }
 

@@ -1,5 +1,7 @@
+using System;
 using Soomla.Store;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using Xunit;
 
 public class StartTests : GameTest
@@ -80,12 +82,13 @@ public class StartTests : GameTest
     {
         Game.setLevel(7);
         Game.updateScore(100, 3);
+        Game.setMaxLevel(7);
+        // Changed after the last save: kept by the save made when the player leaves the app.
         Game.smallStarsOpened[1] = true;
         Game.largeStarsOpened[2] = true;
         Game.soundEnabled = false;
         Game.musicEnabled = false;
         Game.launch = false;
-        Game.setMaxLevel(7);
 
         Restart();
         Assert.Equal(7, Game.selectedLevel);
@@ -100,14 +103,28 @@ public class StartTests : GameTest
         Assert.False(Game.launch);
     }
 
-    [Fact]
-    public void AnAchievementReportedBeforeARestartIsNotReportedAgain()
+    /// <summary>A social service that confirms every report.</summary>
+    class ConfirmingPlatform : Local, ISocialPlatform
     {
+        public new void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            Debug.Log("ReportProgress " + achievementID + ": confirmed");
+            callback(true);
+        }
+    }
+
+    [Fact]
+    public void AnAchievementConfirmedBeforeARestartIsNotReportedAgain()
+    {
+        Social.Active = new ConfirmingPlatform();
         Game.setMaxLevel(25);
+        UnityHost.Frame();
         Assert.Equal(new[] { "World 1 complete!" }, Game.achievementsUnlockedDisplay);
+        Assert.Contains("ReportProgress YOUR_ACHIEVEMENT_ID_WORLD_1_COMPLETE: confirmed", UnityHost.Log);
 
         Restart();
         Game.setMaxLevel(26);
+        UnityHost.Frame();
         Assert.Empty(Game.achievementsUnlockedDisplay);
         Assert.DoesNotContain(UnityHost.Log, line => line.Contains("WORLD_1_COMPLETE"));
     }

@@ -20,10 +20,12 @@ namespace UnityEngine
         /// <summary>Every line written through Debug.Log, LogWarning and LogError since the last Reset.</summary>
         public static readonly List<string> Log = new List<string>();
 
-        /// <summary>Ends the running game: every object is gone, scenes and resources are forgotten, time starts at 0.
+        /// <summary>Ends the running game: the live behaviours hear OnApplicationPause(true), as when a phone's app is
+        /// left, then every object is gone, scenes and resources are forgotten, time starts at 0.
         /// With keepSaved the PlayerPrefs and the files under persistentDataPath stay, as after quitting the app.</summary>
         public static void Reset(bool keepSaved = false)
         {
+            Engine.SendToLive("OnApplicationPause", true);
             Resetting?.Invoke();
             Engine.Reset();
             if (!keepSaved)
@@ -299,6 +301,11 @@ namespace UnityEngine
             if (m == null) return false;
             Invoke(m, b, null);
             return true;
+        }
+
+        internal static void SendToLive(string name, object value)
+        {
+            foreach (MonoBehaviour b in behaviours.ToArray()) if (Runs(b)) CallMessage(b, name, value);
         }
 
         // ---- Invoke ----
