@@ -15,10 +15,9 @@ public class BallCollide : MonoBehaviour {
 		Vector3 spawnPosition = ball.transform.position;
 		spawnPosition.z = 0f;
 		AudioSource collideSound = explosion.GetComponent<AudioSource> ();
-		// The explosion prefab's own AudioSource is muted when sound is off, so the change carries
-		// over to every later instance.
-		if (collideSound != null && !Singleton<GameManager>.Instance.soundEnabled) {
-			collideSound.mute = true;
+		// The explosion prefab's own AudioSource follows the sound setting, and each instance copies it.
+		if (collideSound != null) {
+			collideSound.mute = !Singleton<GameManager>.Instance.soundEnabled;
 		}
 		Instantiate (explosion, spawnPosition, ball.transform.rotation);
 		foreach(ParticleSystem effect in effects) {

@@ -313,11 +313,8 @@ public class BallController : MonoBehaviour {
                 AudioSource explosionAudioSource = explosionGlobal.GetComponent<AudioSource>();
                 if (explosionAudioSource != null)
                 {
-                    // The prefab is muted before Instantiate so the copy inherits the mute.
-                    if (!Singleton<GameManager>.Instance.soundEnabled)
-                    {
-                        explosionAudioSource.mute = true;
-                    }
+                    // The prefab's mute is set before Instantiate so the copy inherits it.
+                    explosionAudioSource.mute = !Singleton<GameManager>.Instance.soundEnabled;
                 }
                 GameObject explosionObj = (GameObject)Instantiate(explosionGlobal, ballImgPos, ballImgObj.transform.rotation);
                 iTween.Stop(ballImgObj);

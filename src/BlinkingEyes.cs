@@ -16,6 +16,7 @@ public class BlinkingEyes : MonoBehaviour {
     public bool blinking;
     public bool pupilMoving;
     private float currTime;
+    private float currPupilTime;
     public GameObject ballImage;
     private FrontPageBall ballCtrl;
     private BallController ballCtrl1;
@@ -93,6 +94,7 @@ public class BlinkingEyes : MonoBehaviour {
         // 3.25 s in.
         randomFactor += 0.15f;
         currTime = eyeTimer + UnityEngine.Random.value * randomFactor;
+        currPupilTime = pupilTimer + UnityEngine.Random.value * randomFactor;
         foreach (Transform child in ballImage.transform) {
             if (child.gameObject.name.Contains("eye_white")) {
                 halfEyes = child.gameObject;
@@ -130,8 +132,7 @@ public class BlinkingEyes : MonoBehaviour {
             halfEyes.SetActive(false);
             blinkingEyesDisabled = true;
         }
-        // Blinking and pupil movement share currTime. It drops twice per frame, and whichever
-        // block sees it expire first resets it.
+        // Blinking counts down currTime and pupil movement currPupilTime.
         if (halfEyes != null && !ballClicked) // condition prevents blinking and pupil movement when needed
         {
             if (currTime > 0.0f) {
@@ -149,14 +150,14 @@ public class BlinkingEyes : MonoBehaviour {
             }
         }
         if (halfEyes != null && !ballClicked) {
-            if (currTime > 0.0f) {
-                currTime -= Time.deltaTime;
+            if (currPupilTime > 0.0f) {
+                currPupilTime -= Time.deltaTime;
             } else {
                 if (pupilMoving) {
-                    currTime = pupilTimer + UnityEngine.Random.value * randomFactor;
+                    currPupilTime = pupilTimer + UnityEngine.Random.value * randomFactor;
                     pupilMoving = false;
                 } else {
-                    currTime = pupilMoveTimer + UnityEngine.Random.value * randomFactor;
+                    currPupilTime = pupilMoveTimer + UnityEngine.Random.value * randomFactor;
                     if (ballImage != null)
                         movePupil();
                     pupilMoving = true;

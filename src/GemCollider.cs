@@ -17,12 +17,8 @@ public class GemCollider : MonoBehaviour {
 		AudioSource asc = smokeExplosion.GetComponent<AudioSource> ();
 		if (asc != null)
 		{
-			// The prefab's own AudioSource is muted, so the mute carries into every later instance
-			// as well.
-			if (!Singleton<GameManager>.Instance.soundEnabled)
-			{
-				asc.mute = true;
-			}
+			// The prefab's own AudioSource follows the sound setting, and each instance copies it.
+			asc.mute = !Singleton<GameManager>.Instance.soundEnabled;
 		}
 		// The effect is placed at z = 0 so it renders on the gameplay plane.
 		Instantiate(smokeExplosion, v, transform.rotation);
@@ -43,10 +39,7 @@ public class GemCollider : MonoBehaviour {
 		AudioSource asc = starExplosion.GetComponent<AudioSource> ();
 		if (asc != null)
 		{
-			if (!Singleton<GameManager>.Instance.soundEnabled)
-			{
-				asc.mute = true;
-			}
+			asc.mute = !Singleton<GameManager>.Instance.soundEnabled;
 		}
 
 		Instantiate(starExplosion, v, transform.rotation);

@@ -32,6 +32,14 @@ public class LastThumbnailSprite : MonoBehaviour
 		Everyplay.RecordingStopped += RecordingStopped;
 	}
 	
+	void  OnDestroy ()
+	{
+		// The events are static, so a destroyed sprite must leave them.
+		Everyplay.ThumbnailTextureReady -= ThumbnailTextureReady;
+		Everyplay.RecordingStarted -= RecordingStarted;
+		Everyplay.RecordingStopped -= RecordingStopped;
+	}
+	
 	private void  RecordingStarted ()
 	{
 		//Clear thumbnail sprite if any

@@ -171,7 +171,7 @@ public class LevelManager : MonoBehaviour
 			// reset only when an ad is actually shown; otherwise caching is retried on every later
 			// call.
 			if (Singleton<GameManager>.Instance.attemptsBeforeAd == 9) {
-				Chartboost.cacheInterstitial (CBLocation.Default);
+				Chartboost.cacheInterstitial (CBLocation.HomeScreen);
 			}
 			if (Singleton<GameManager>.Instance.attemptsBeforeAd >= 10) {
 				if (Chartboost.hasInterstitial (CBLocation.HomeScreen)) {

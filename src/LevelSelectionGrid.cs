@@ -439,12 +439,12 @@ public class LevelSelectionGrid : MonoBehaviour
 
                     foreach (Transform child in levelButtonsArr[i].transform)
                     {
-                        // Levels past max + 1 lose their number and their stars.
-                        // levelButtonPressed parses that text, so a blank label makes int.Parse
-                        // fail and the press is ignored.
+                        // Levels past max + 1 lose their stars, and past max + 2 their number.
+                        // levelButtonPressed parses that text: max + 2 reaches the skip offer, and
+                        // a blank label makes int.Parse fail and the press is ignored.
                         if (levelInt > Singleton<GameManager>.Instance.maxLevelAchieved + 1)
                         {
-                            levelButtonsArr[i].GetComponentInChildren<Text>().text = string.Empty;
+                            levelButtonsArr[i].GetComponentInChildren<Text>().text = levelInt > Singleton<GameManager>.Instance.maxLevelAchieved + 2 ? string.Empty : levelInt.ToString();
                             if ((child.gameObject.name == "star1" || child.gameObject.name == "star2" || child.gameObject.name == "star3"))
                             {
                                 child.gameObject.active = false;

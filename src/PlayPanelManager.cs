@@ -406,6 +406,7 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
         topCrown.SetActive(false);
         bottomPanel.SetActive(true);
 
+        snailColorChanged = false;
         if (snail.activeSelf)
         {
             snail.GetComponent<Image>().color = new Color32(255, 255, 255, 255);
@@ -541,6 +542,7 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
 
         GameObject backPrefab = Instantiate(Resources.Load(backgroundPrefabLocation, typeof(GameObject))) as GameObject;
         backgroundPanel.transform.GetComponent<Image>().sprite = backPrefab.GetComponent<Image>().sprite;
+        Destroy(backPrefab);
         if (chapter == 0)
         {
             swirl.SetActive(true);
@@ -554,6 +556,7 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
 
         GameObject wavePrefab = Instantiate(Resources.Load(wavePrefabLocation, typeof(GameObject))) as GameObject;
         waveObj.GetComponent<Image>().sprite = wavePrefab.GetComponent<Image>().sprite;
+        Destroy(wavePrefab);
 
         // The chapter's particle system is swapped only when the chapter changes or none is active
         // yet, so replaying inside a chapter keeps the running effect. particlesSystems needs 4
@@ -722,7 +725,7 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
 
     IEnumerator waitForParentInit()
     {
-        while (transform.parent == null && transform.parent.parent == null)
+        while (transform.parent == null || transform.parent.parent == null)
         {
             yield return null;
         }
@@ -1234,7 +1237,7 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
 
                 // Tween value
                 displayedScore = (int)Mathf.Lerp(start, score, progress);
-                displayedTime = (int)Mathf.Lerp(start, timeTaken, progress);
+                displayedTime = (int)Mathf.Lerp(startTime, timeTaken, progress);
                 scoreText.text = string.Empty + displayedScore;
                 // Times under an hour show as minutes:seconds with no zero padding. 125 seconds
                 // shows as "2:5".

@@ -126,7 +126,7 @@ public class PlayTutorial2 : MonoBehaviour {
 	public void clickMonsterNew1() {
 		// The ring grows to 1.15 over 0.2 seconds, then shrinks to 0.95 starting at 0.2 seconds,
 		// which gives one pulse.
-		iTween.ScaleTo(tapRing1,iTween.Hash("x", 1.15f, "y", 1.15f, "time", 0.2f,"delay",0f,"easetye","linear") );
+		iTween.ScaleTo(tapRing1,iTween.Hash("x", 1.15f, "y", 1.15f, "time", 0.2f,"delay",0f,"easetype","linear") );
 		iTween.ScaleTo(tapRing1,iTween.Hash("x", 0.95f, "y", 0.95f, "time", 0.2f,"delay",0.2f,"easetype","linear") );
 	}
 	
@@ -243,9 +243,8 @@ public class PlayTutorial2 : MonoBehaviour {
 				if(!redPend3Activated)
 				{
 		            // && binds tighter than ||, so a rising z hides the prompt whatever startTime
-		            // is. The -0.37 limit here does not match the -0.23 show limit, so z between
-		            // -0.37 and -0.23 neither shows nor hides the prompt.
-		            if(ballCtrl1.startTime >= 3.08f && (ballCtrlQ1.z > 0.47f || ballCtrlQ1.z < -0.37f) || lastZ < ballCtrlQ1.z) {
+		            // is. The -0.23 limit matches the show limit.
+		            if(ballCtrl1.startTime >= 3.08f && (ballCtrlQ1.z > 0.47f || ballCtrlQ1.z < -0.23f) || lastZ < ballCtrlQ1.z) {
 		            	iTween.ColorTo(tapRing2,iTween.Hash("a",0,"time",0.1f));
 		            	finger_one.transform.GetComponent<Image>().color=new Color32(255,255,255,100);
 		                tap.SetActive(false);

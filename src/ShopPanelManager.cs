@@ -299,9 +299,9 @@ public class ShopPanelManager : MonoBehaviour
                     skipsAvailable.text = "+";
                 }
         }
-        // Runs the panel setup once if init ran before the store was ready; unlike init, it marks
-        // setup complete even when a panel is missing.
-        if (!initComplete)
+        // Runs the panel setup once the store is ready if init ran before that; unlike init, it
+        // marks setup complete even when a panel is missing.
+        if (!initComplete && Singleton<GameManager>.Instance.storeInitialized)
         {
             if (snails != null && shields != null && coins != null && shopoverall != null && skips != null)
             {
@@ -344,6 +344,7 @@ public class ShopPanelManager : MonoBehaviour
                         break;
                 }
             }
+            adRemovePrice.text = getPriceForItem("NO_ADS");
             if (StoreInventory.GetItemBalance(OBVOVANAssets.NO_ADS.ItemId) > 0)
             {
                 removeAds.GetComponent<Image>().color = new Color32(255, 255, 255, 100);

@@ -75,13 +75,10 @@ public class StarPointCollider : MonoBehaviour
         Vector3 pos = transform.position;
         pos.z = 0.0f;
         AudioSource starEffectSound = starEffect.GetComponent<AudioSource>();
-        // The spawned effect copies this prefab's AudioSource, so muting it here mutes the copy.
+        // The spawned effect copies this prefab's AudioSource, so its mute follows the sound setting.
         if (starEffectSound != null)
         {
-            if (!Singleton<GameManager>.Instance.soundEnabled)
-            {
-                starEffectSound.mute = true;
-            }
+            starEffectSound.mute = !Singleton<GameManager>.Instance.soundEnabled;
         }
         
         // A quick scale up to 1.3 over 0.1 seconds, then back to 1.0 starting at 0.2 seconds.

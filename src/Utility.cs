@@ -57,10 +57,10 @@ public class Utility : MonoBehaviour {
         // Only players with no NO_ADS balance see ads.
         if (balance <= 0)
         {
-            // One attempt before the threshold, an ad is cached at the Default location.
+            // One attempt before the threshold, an ad is cached at the location it is shown from.
             if (Singleton<GameManager>.Instance.attemptsBeforeAd == 9)
             {
-                ChartboostSDK.Chartboost.cacheInterstitial(ChartboostSDK.CBLocation.Default);
+                ChartboostSDK.Chartboost.cacheInterstitial(ChartboostSDK.CBLocation.HomeScreen);
             }
             if (Singleton<GameManager>.Instance.attemptsBeforeAd >= 10)
             {

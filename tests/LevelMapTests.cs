@@ -119,7 +119,7 @@ public class LevelMapTests : GameTest
 
         Assert.Equal(pageOn, grid.levelPageSprites[1].GetComponent<Image>().sprite);
         Assert.Equal(pageOff, grid.levelPageSprites[0].GetComponent<Image>().sprite);
-        Assert.Equal(new[] { "26", "27", "28", "" }, new[] { Label(0), Label(1), Label(2), Label(3) });
+        Assert.Equal(new[] { "26", "27", "28", "29", "" }, new[] { Label(0), Label(1), Label(2), Label(3), Label(4) });
         Assert.Equal(new[] { played, played, played, unplayed },
             new[] { 0, 1, 2, 3 }.Select(i => Button(i).GetComponent<Image>().sprite));
         Assert.Equal(new[] { oneStar, oneStar, emptyStar }, new[] { 1, 2, 3 }.Select(n => Star(0, n).GetComponent<Image>().sprite));
@@ -242,6 +242,11 @@ public class LevelMapTests : GameTest
         Assert.Equal("LEVELSELECTSCENE", ActiveScene);
         Assert.Null(ErrorMessage());
         Assert.Null(Alert());
+
+        // Level 12, one further, keeps its number, so a press offers the skip.
+        grid.levelButtonPressed(Button(11).GetComponent<Button>());
+        UnityHost.Frame();
+        Assert.EndsWith("skip level 11?", Alert().skipText.text);
 
         grid.levelButtonPressed(Button(0).GetComponent<Button>());
         UnityHost.Frame();

@@ -177,7 +177,7 @@ public class MenuTests : GameTest
 
     [Theory]
     [InlineData(8, false, false, "")]
-    [InlineData(9, false, false, "Chartboost.cacheInterstitial Default")]
+    [InlineData(9, false, false, "Chartboost.cacheInterstitial Home Screen")]
     [InlineData(10, false, false, "Chartboost.hasInterstitial Home Screen: none|Chartboost.cacheInterstitial Home Screen")]
     [InlineData(9, true, false, "")]
     [InlineData(9, false, true, "")]

@@ -147,6 +147,7 @@ public static class PlayScene
         GameObject stars = GameTest.Child(canvas, "StarPoints_Panel");
         stars.AddComponent<StarManager>();
         GameObject effect = UnityHost.Prefab("StarEffect");
+        effect.AddComponent<AudioSource>();
         for (int i = 1; i <= 3; i++)
         {
             GameObject star = GameTest.Child(stars, "StarPoint" + i, typeof(Image), typeof(CircleCollider2D));

@@ -81,6 +81,24 @@ public class PlaySceneTests : GameTest
     }
 
     [Fact]
+    public void EffectsPlayedWithSoundOffAreHeardOnceSoundIsBackOn()
+    {
+        PlayScene.Register(PlayScene.Layout(2));
+        foreach (bool sound in new[] { false, true })
+        {
+            Game.soundEnabled = sound;
+            LevelManager level = PlayScene.Play(7);
+            PlayScene.Touch(StarPoint(level, 1), level.balls[0]);
+            Ball(level, 0).onMouseUp();
+            Ball(level, 1).onMouseUp();
+            PlayScene.Touch(level.balls[0], level.balls[1]);
+            UnityHost.Run(2f);
+            Assert.Equal(!sound, GameObject.Find("StarEffect(Clone)").GetComponent<AudioSource>().mute);
+            Assert.Equal(!sound, GameObject.Find("Explosion(Clone)").GetComponent<AudioSource>().mute);
+        }
+    }
+
+    [Fact]
     public void DuringTheLaunchFlowALossRestartsTheLevel()
     {
         LevelManager level = PlayScene.Start(2);
