@@ -71,7 +71,7 @@ public class BallController : MonoBehaviour {
         string sound = Singleton<GameManager>.Instance.getBallClickSound();
         // The click sound prefab is chosen by GameManager and parented to the ball so it goes away
         // with it.
-        ballClickSound = (GameObject)Instantiate(Resources.Load(sound, typeof(GameObject))) as GameObject;
+        ballClickSound = (GameObject)Instantiate(Resources.Load(sound, typeof(GameObject)));
         ballClickSound.transform.SetParent(transform, false);
         ballClickAudio = ballClickSound.GetComponent<AudioSource>();
         // AudioSource volume is limited to 0..1, so this mostly raises it to full. The random
@@ -170,7 +170,7 @@ public class BallController : MonoBehaviour {
                 {
                     if (!shieldMarked)
                     {
-                        GameObject shieldImgObj = (GameObject)Instantiate(Resources.Load("levels/ShieldImage", typeof(GameObject))) as GameObject;
+                        GameObject shieldImgObj = (GameObject)Instantiate(Resources.Load("levels/ShieldImage", typeof(GameObject)));
                         shieldImgObj.transform.SetParent(transform, false);
                         shieldImgObj.transform.SetAsFirstSibling();
                         iTween.ScaleFrom(shieldImgObj, iTween.Hash("x", 3f, "y", 3f, "time", 1.5f));
@@ -424,7 +424,7 @@ public class BallController : MonoBehaviour {
     /// tag.
     /// </summary>
     public static GameObject FindParentWithTag(string tag, Transform transform1) {
-        for (Transform t = transform1; t.parent != null; t = t.parent.transform) {
+        for (Transform t = transform1; t.parent != null; t = t.parent) {
             if (t.parent.tag == tag)
                 return t.parent.gameObject;
         }

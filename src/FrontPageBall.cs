@@ -35,7 +35,7 @@ public class FrontPageBall : MonoBehaviour {
 		// full volume.
 		ballClickAudio.volume = ballClickAudio.volume + 0.8f;
 
-		RectTransform r = this.gameObject.GetComponent<RectTransform>() as RectTransform;
+		RectTransform r = this.gameObject.GetComponent<RectTransform>();
 		q = r.rotation;
 	}
 
@@ -49,7 +49,7 @@ public class FrontPageBall : MonoBehaviour {
 			ballImage.sprite = ballImageSmile;
 			// Image colour channels run from 0 to 1, and values above 1 count as full. This puts
 			// back white after the 0.5 grey set on press.
-			if ((bool)ballImage) {
+			if (ballImage) {
 				Color c = ballImage.color;
 				c.r = 255;
 		    	c.g = 255;
@@ -62,7 +62,7 @@ public class FrontPageBall : MonoBehaviour {
 	public void OnMouse1Down() {
 		if (!ballClicked)
         {	
-	        if ((bool)ballImage) {
+	        if (ballImage) {
 				Color c = ballImage.color;
 		    	c.r = 0.5f;
 		    	c.g = 0.5f;
@@ -80,7 +80,7 @@ public class FrontPageBall : MonoBehaviour {
 	    	// back-and-forth every 4π ≈ 12.6 seconds.
 	    	transform.rotation = Quaternion.Lerp(qStart, qEnd, (Mathf.Sin(startTime*speed)+1)/2);
 
-			RectTransform r = this.gameObject.GetComponent<RectTransform>() as RectTransform;
+			RectTransform r = this.gameObject.GetComponent<RectTransform>();
 			q = r.rotation;
 		}
 	}

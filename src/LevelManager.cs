@@ -39,7 +39,7 @@ public class LevelManager : MonoBehaviour
 	private void initStart ()
 	{
 		Singleton<GameManager>.Instance.ballClickSoundInitialized = false;
-		levelPanel = (GameObject)Singleton<GameManager>.Instance.getLevelPanel ();
+		levelPanel = Singleton<GameManager>.Instance.getLevelPanel ();
 		int levelNum = getSelectedLevel ();
 		if (levelNum <= 39) {
 			resToLoad = "final_levels/Canvas_Level_" + levelNum;
@@ -65,13 +65,13 @@ public class LevelManager : MonoBehaviour
 		// Levels 51 to 90 load layout N-11, so level 51 loads Canvas_Level_40.
 		if (levelNum > 50) {
 			int levelIndex = levelNum - 10 - 1;
-			resToLoad = "final_levels/Canvas_Level_" + (levelIndex);
+			resToLoad = "final_levels/Canvas_Level_" + levelIndex;
 		}
 		// From level 91 the offset becomes 10, overriding the line above: level 91 loads
 		// Canvas_Level_81.
 		if (levelNum >= 91) {
 			int levelIndex = levelNum - 10;
-			resToLoad = "final_levels/Canvas_Level_" + (levelIndex);
+			resToLoad = "final_levels/Canvas_Level_" + levelIndex;
 		}
 		levelComponents = (GameObject)Instantiate (Resources.Load (resToLoad, typeof(GameObject)));
 
@@ -102,7 +102,7 @@ public class LevelManager : MonoBehaviour
 		Canvas canvas = levelComponents.GetComponent<Canvas> ();
 		if (canvas != null) {
 			canvas.worldCamera = Camera.main;
-			ppmScript = (PlayPanelManager)levelPanel.GetComponent (typeof(PlayPanelManager));
+			ppmScript = levelPanel.GetComponent<PlayPanelManager> ();
 			levelPanel.transform.SetParent (canvas.transform, false);
 			levelPanel.SetActive (true);
 			levelPanel.transform.SetSiblingIndex(2);

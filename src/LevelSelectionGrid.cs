@@ -97,7 +97,7 @@ public class LevelSelectionGrid : MonoBehaviour
             int tmpLevelReach = Singleton<GameManager>.Instance.selectedLevel;
             // Maps a 1-based level to its 1-based page. With 20 buttons per page, level 20 gives
             // (19/20)+1 = 1 and level 21 gives (20/20)+1 = 2.
-            levelPageNum = ((tmpLevelReach - 1) / (levelButtonsArr.Length)) + 1;
+            levelPageNum = ((tmpLevelReach - 1) / levelButtonsArr.Length) + 1;
             loadLevelSelectionGrid(-1);
             Singleton<GameManager>.Instance.skipDone = false;
         }
@@ -123,7 +123,7 @@ public class LevelSelectionGrid : MonoBehaviour
         numPages = 5;
 
         int tmpLevelReach = Singleton<GameManager>.Instance.selectedLevel;
-        levelPageNum = ((tmpLevelReach - 1) / (levelButtonsArr.Length)) + 1;
+        levelPageNum = ((tmpLevelReach - 1) / levelButtonsArr.Length) + 1;
         loadLevelSelectionGrid(-1);
 
         //ACHIEVEMENT PANEL
@@ -445,14 +445,14 @@ public class LevelSelectionGrid : MonoBehaviour
                         if (levelInt > Singleton<GameManager>.Instance.maxLevelAchieved + 1)
                         {
                             levelButtonsArr[i].GetComponentInChildren<Text>().text = levelInt > Singleton<GameManager>.Instance.maxLevelAchieved + 2 ? string.Empty : levelInt.ToString();
-                            if ((child.gameObject.name == "star1" || child.gameObject.name == "star2" || child.gameObject.name == "star3"))
+                            if (child.gameObject.name == "star1" || child.gameObject.name == "star2" || child.gameObject.name == "star3")
                             {
                                 child.gameObject.active = false;
                             }
                         }
                         else
                         {
-                            if ((child.gameObject.name == "star1" || child.gameObject.name == "star2" || child.gameObject.name == "star3"))
+                            if (child.gameObject.name == "star1" || child.gameObject.name == "star2" || child.gameObject.name == "star3")
                             {
                                 if (levelInt > 2)
                                 {
@@ -467,7 +467,7 @@ public class LevelSelectionGrid : MonoBehaviour
                             }
                             // The selected-level button is only recorded when this page is the one
                             // holding the selected level. It is the next playable button, max + 1.
-                            if (levelPageNum == (((Singleton<GameManager>.Instance.selectedLevel - 1) / (levelButtonsArr.Length)) + 1))
+                            if (levelPageNum == ((Singleton<GameManager>.Instance.selectedLevel - 1) / levelButtonsArr.Length) + 1)
                             {
                                 selectedLevelObj = levelButtonsArr[i];
                             }
@@ -634,7 +634,7 @@ public class LevelSelectionGrid : MonoBehaviour
             worldStars.text = totalStars.ToString();
             // A looping pulse is scheduled on the next-page indicator when this page holds the
             // selected level. It calls animateSelectedLevel on each loop.
-            if(levelPageNum == (((Singleton<GameManager>.Instance.selectedLevel - 1) / (levelButtonsArr.Length)) + 1))
+            if(levelPageNum == ((Singleton<GameManager>.Instance.selectedLevel - 1) / levelButtonsArr.Length) + 1)
             {
                 iTween.ScaleFrom(nextPageInd, iTween.Hash("y", 1f, "x", 1f, "delay",3.0f, "time", 0.5f, "oncomplete", "animateSelectedLevel", "oncompletetarget", gameObject, "looptype", "loop"));
             }

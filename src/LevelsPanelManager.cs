@@ -33,7 +33,7 @@ public class LevelsPanelManager : MonoBehaviour {
 		Canvas canvas = this.transform.parent.GetComponent<Canvas> ();
 		// Scene loading goes through the parent Canvas's LoadOnClick, so that component must be on
 		// the same object as the Canvas.
-		LoadOnClick loadOnClick = (LoadOnClick)canvas.GetComponent (typeof(LoadOnClick));
+		LoadOnClick loadOnClick = canvas.GetComponent<LoadOnClick> ();
 		loadOnClick.LoadScene ();
 		cleanup ();
 	}
@@ -52,7 +52,7 @@ public class LevelsPanelManager : MonoBehaviour {
 			if (level <= Singleton<GameManager>.Instance.maxLevelAchieved+1 && level >= 1 ) {
 				Singleton<GameManager>.Instance.setLevel (level);
 				Canvas canvas = this.transform.parent.GetComponent<Canvas> ();
-				LoadOnClick loadOnClick = (LoadOnClick)canvas.GetComponent (typeof(LoadOnClick));
+				LoadOnClick loadOnClick = canvas.GetComponent<LoadOnClick> ();
 				loadOnClick.LoadScene ();
 				cleanup ();
 			} else {

@@ -1576,7 +1576,7 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
             if (child.gameObject.name == "GameOverNewPanel")
             {
                 subPanel = child;
-                gameOverManager = subPanel.transform.GetComponent<GameOverManager>();
+                gameOverManager = subPanel.GetComponent<GameOverManager>();
             }
         }
         if (subPanel)

@@ -60,9 +60,9 @@ public class PlayTutorial2 : MonoBehaviour {
         // The help screen slides in from x = -600 either way; only the spring time differs, 0.5
         // seconds on launch and 0.6 otherwise.
         if(Singleton<GameManager>.Instance.launch) {
-            iTween.MoveFrom(helpScreen,iTween.Hash("x",((-600)),"time",0.5f,"easetype","spring"));
+            iTween.MoveFrom(helpScreen,iTween.Hash("x",-600,"time",0.5f,"easetype","spring"));
         } else {
-            iTween.MoveFrom(helpScreen,iTween.Hash("x",((-600)),"time",0.6f,"easetype","spring"));
+            iTween.MoveFrom(helpScreen,iTween.Hash("x",-600,"time",0.6f,"easetype","spring"));
         }
 
         finger_one.active = true;
@@ -71,7 +71,7 @@ public class PlayTutorial2 : MonoBehaviour {
         Transform child = panel.transform.GetChild(0);
         if (child != null)
         {
-			((Canvas) child.GetComponent(typeof (Canvas))).overrideSorting = false;
+			child.GetComponent<Canvas>().overrideSorting = false;
         }
         // The panel and then the help screen are moved last so they draw over the level, with the
         // help screen on top; panelTouched reverses this.
@@ -80,9 +80,9 @@ public class PlayTutorial2 : MonoBehaviour {
 		helpScreen.transform.SetAsLastSibling();
 		
 		
-        ballCtrl1 = ((BallController)ballObject1.GetComponent(typeof(BallController)));
-        ballCtrl2 = ((BallController)ballObject2.GetComponent(typeof(BallController)));
-        ballCtrl3 = ((BallController)ballObject3.GetComponent(typeof(BallController)));
+        ballCtrl1 = ballObject1.GetComponent<BallController>();
+        ballCtrl2 = ballObject2.GetComponent<BallController>();
+        ballCtrl3 = ballObject3.GetComponent<BallController>();
 
         ballCtrlQ1 = ballObject1.GetComponent<RectTransform>().rotation;
         ballCtrlQ2 = ballObject2.GetComponent<RectTransform>().rotation;
@@ -92,7 +92,7 @@ public class PlayTutorial2 : MonoBehaviour {
         {
             if (transform.gameObject.name.Contains("LevelPanel"))
             {
-                ppmScript = ((PlayPanelManager)transform.GetComponent(typeof(PlayPanelManager)));
+                ppmScript = transform.GetComponent<PlayPanelManager>();
             }
         }
 		ppmScript.hideBottomPanel();
@@ -109,12 +109,12 @@ public class PlayTutorial2 : MonoBehaviour {
 	/// </summary>
 	public void panelTouched() {
 		
-		iTween.MoveTo(helpScreen,iTween.Hash("x",((-600)),"time",0.3f,"easetype","spring"));
+		iTween.MoveTo(helpScreen,iTween.Hash("x",-600,"time",0.3f,"easetype","spring"));
 		
 		Transform child = panel.transform.GetChild(0);
         if (child != null)
         {
-			((Canvas) child.GetComponent(typeof (Canvas))).overrideSorting = true;
+			child.GetComponent<Canvas>().overrideSorting = true;
         }
         panel.transform.SetAsFirstSibling();
         panel.GetComponent<Image>().enabled = false;

@@ -18,7 +18,7 @@ public class StarPointCollider : MonoBehaviour
         // The parent must hold the StarManager, and the first child must be the shine object.
         starManager = gameObject.transform.parent.GetComponent<StarManager>();
         ballCtrl = ballObj.GetComponent<BallController>();
-        starShine = gameObject.gameObject.transform.GetChild(0).gameObject;
+        starShine = transform.GetChild(0).gameObject;
         starShine.SetActive(true);
     }
     void OnTriggerEnter2D(Collider2D other)
