@@ -56,12 +56,10 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 		bool[] done = new bool[5];
 		bool spikyDone = false;
 		bool magicDone = false;
-		int index = 0;
 
 		if (achievements.Length > 0) {
 
-			int achievementsLength = achievements.Length;
-			for (int i = 0; i < achievementsLength; i++) {
+			for (int i = 0; i < achievements.Length; i++) {
 				IAchievement a = achievements [i];
 				switch (a.id) {
 				case "YOUR_ACHIEVEMENT_ID_WORLD_1_COMPLETE":
@@ -75,8 +73,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 				case "YOUR_ACHIEVEMENT_ID_HAPPY_BUBBLE_MONSTERS_5":
 					{
 						if(!a.completed) {
-							index = 4;
-							Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [index] = 0;
+							Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [4] = 0;
 						}
 						done[4] = true;
 						break;
@@ -84,8 +81,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 				case "YOUR_ACHIEVEMENT_ID_HAPPY_BUBBLE_MONSTERS_4":
 					{
 						if(!a.completed) {
-							index = 3;
-							Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [index] = 0;
+							Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [3] = 0;
 						}
 						done[3] = true;
 						break;
@@ -93,8 +89,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 				case "YOUR_ACHIEVEMENT_ID_HAPPY_BUBBLE_MONSTERS_3":
 					{
 						if(!a.completed) {
-							index = 2;
-							Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [index] = 0;
+							Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [2] = 0;
 						}
 						done[2] = true;
 						break;
@@ -158,8 +153,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 				case "YOUR_ACHIEVEMENT_ID_HAPPY_BUBBLE_MONSTERS_2":
 					{
 						if(!a.completed) {
-							index = 1;
-							Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [index] = 0;
+							Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [1] = 0;
 						}
 						done[1] = true;
 						break;
@@ -167,8 +161,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 				case "YOUR_ACHIEVEMENT_ID_HAPPY_BUBBLE_MONSTERS_1":
 					{
 						if(!a.completed) {
-							index = 0;
-							Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [index] = 0;
+							Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [0] = 0;
 						}
 						done[0] = true;
 						break;
@@ -176,8 +169,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 				case "YOUR_ACHIEVEMENT_ID_SPIKY_BEATEN":
 					{
 						if(!a.completed) {
-							index = 0;
-							Singleton<GameManager>.Instance.spikyBeatenCountAchVerify [index] = 0;
+							Singleton<GameManager>.Instance.spikyBeatenCountAchVerify [0] = 0;
 						}
 						spikyDone = true;
 						break;
@@ -185,8 +177,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 				case "YOUR_ACHIEVEMENT_ID_HAPPY_MAGIC_MONSTERS":
 					{
 						if(!a.completed) {
-							index = 0;
-							Singleton<GameManager>.Instance.happyMagicMonstersCountAchVerify [index] = 0;
+							Singleton<GameManager>.Instance.happyMagicMonstersCountAchVerify [0] = 0;
 						}
 						magicDone = true;
 						break;
@@ -204,38 +195,30 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 			}
 		}
 		for(int i2=0;i2<5;i2++) {
-			int ind = 0;
 			if (!done [i2]) {
 				if (i2 == 0) { 
-					ind = 0;
-					Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [ind] = 0;
+					Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [0] = 0;
 				}
 				if (i2 == 1) {
-					ind = 1;
-					Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [ind] = 0;
+					Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [1] = 0;
 				}
 				if (i2 == 2) {
-					ind = 2;
-					Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [ind] = 0;
+					Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [2] = 0;
 				}
 				if (i2 == 3) {
-					ind = 3;
-					Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [ind] = 0;
+					Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [3] = 0;
 				}
 				if (i2 == 4) {
-					ind = 4;
-					Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [ind] = 0;
+					Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [4] = 0;
 				}
 			}
 		}
 
 		if (!spikyDone) {
-			int ind = 0;
-			Singleton<GameManager>.Instance.spikyBeatenCountAchVerify [ind] = 0;
+			Singleton<GameManager>.Instance.spikyBeatenCountAchVerify [0] = 0;
 		}
 		if (!magicDone) {
-			int ind = 0;
-			Singleton<GameManager>.Instance.happyMagicMonstersCountAchVerify [ind] = 0;
+			Singleton<GameManager>.Instance.happyMagicMonstersCountAchVerify [0] = 0;
 		}
 
 	}

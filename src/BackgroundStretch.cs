@@ -37,7 +37,6 @@ public class BackgroundStretch : MonoBehaviour {
 			transform.localScale = new Vector3(scale, height, 1);
 			resizeDone = true;
 		}
-		return;
 
 	}
 

@@ -29,8 +29,7 @@ public class BallCollide : MonoBehaviour {
 	}
 
 	void updateBallCtrl() {
-		bool status = false;
-		ballController.setStatus (status, explosion);
+		ballController.setStatus (false, explosion);
 	}
 
 	void onCollisionEnter2D() {

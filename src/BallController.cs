@@ -316,7 +316,7 @@ public class BallController : MonoBehaviour {
                     // The prefab's mute is set before Instantiate so the copy inherits it.
                     explosionAudioSource.mute = !Singleton<GameManager>.Instance.soundEnabled;
                 }
-                GameObject explosionObj = (GameObject)Instantiate(explosionGlobal, ballImgPos, ballImgObj.transform.rotation);
+                Instantiate(explosionGlobal, ballImgPos, ballImgObj.transform.rotation);
                 iTween.Stop(ballImgObj);
             }
         }
@@ -367,10 +367,6 @@ public class BallController : MonoBehaviour {
                     // Stops every ball's swing, since each Update checks isPlaying.
                     Singleton<GameManager>.Instance.isPlaying = false;
                 }
-                else
-                {
-
-                }
             }
             // collision has occured
             else
@@ -384,10 +380,6 @@ public class BallController : MonoBehaviour {
                     Singleton<GameManager>.Instance.collisionOccurred = true;
                     collisionOccurred = true;
                     levelMgr.updateBallsClicked(true);
-                }
-                else
-                {
-
                 }
             }
         }

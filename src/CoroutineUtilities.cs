@@ -5,16 +5,12 @@ using UnityEngine;
 public static class CoroutineUtilities
 {
 	/// <summary>
-	/// Waits using real time, so it still advances when Time.timeScale is 0. The outer loop runs
-	/// once.
+	/// Waits using real time, so it still advances when Time.timeScale is 0.
 	/// </summary>
 	public static IEnumerator WaitForRealTime(float delay){
-	     while(true){
-	         float pauseEndTime = Time.realtimeSinceStartup + delay;
-	         while(Time.realtimeSinceStartup < pauseEndTime){
-	             yield return 0;
-	         }
-	         break;
+	     float pauseEndTime = Time.realtimeSinceStartup + delay;
+	     while(Time.realtimeSinceStartup < pauseEndTime){
+	         yield return 0;
 	     }
 	}
 }

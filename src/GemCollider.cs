@@ -61,7 +61,6 @@ public class GemCollider : MonoBehaviour {
 	/// for the ball this gem is tied to.
 	/// </summary>
 	void OnTriggerEnter2D (Collider2D other) {
-		Collider2D myCollider = other.GetComponent<Collider2D> (); // Equal to ball collider
 		BallController pc = other.GetComponent<BallController> (); // Ball controller of the ball
 
 		if (pc.GetInstanceID() == ballController.GetInstanceID()) {

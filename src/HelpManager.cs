@@ -16,7 +16,6 @@ public class HelpManager : MonoBehaviour {
 		float x = transform.GetComponent <RectTransform>().anchoredPosition.x;
 		// Slides the panel 600 units to the left off screen before it is destroyed.
 		x = x - 600.0f;
-		float y = transform.GetComponent <RectTransform>().anchoredPosition.y;
 		iTween.MoveTo(gameObject, iTween.Hash("x",x, "time",0.4f));
         // The delay is a little longer than the 0.4 second tween so the slide finishes before
         // destruction.

@@ -186,8 +186,7 @@ public class LevelManager : MonoBehaviour
 
 	private int getSelectedLevel ()
 	{		
-		int levelNum = Singleton<GameManager>.Instance.selectedLevel;
-		return levelNum;
+		return Singleton<GameManager>.Instance.selectedLevel;
 	}
 
 	public void InitiateTimersForLevels ()

@@ -737,10 +737,6 @@ public class LevelSelectionGrid : MonoBehaviour
             }
             loadLevelSelectionGrid(-1);
         }
-        else
-        {
-            return;
-        }
     }
 
     public void previousPage()
@@ -760,10 +756,6 @@ public class LevelSelectionGrid : MonoBehaviour
                 selectedLevelScaled = false;
             }
             loadLevelSelectionGrid(1);
-        }
-        else
-        {
-            return;
         }
     }
 

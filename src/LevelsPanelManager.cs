@@ -59,7 +59,6 @@ public class LevelsPanelManager : MonoBehaviour {
 				levelsErrorMsg (level);
 			}
 
-		} else {
 		}
 		cleanup ();
 	

@@ -375,7 +375,6 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
 
     public void removeBallsAndFish()
     {
-        List<Transform> objectsToDestroy = new List<Transform>();
         foreach (Transform child in transform)
         {
             if (child.gameObject.name.Contains("red_pend") || child.gameObject.name.Contains("StarPoints_Panel") || child.gameObject.name.Contains("fish") || child.gameObject.name.Contains("Spiky"))
@@ -431,10 +430,8 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
         gameOverPanel.SetActive(false);
         waveObj.SetActive(true);
 
-        int chapter = -1;
-
         // Chapter 0 puts the wave at y 380, later chapters at 400.
-        chapter = (GameManager.Instance.selectedLevel - 1) / 25;
+        int chapter = (GameManager.Instance.selectedLevel - 1) / 25;
 
         RectTransform t = waveObj.transform.GetComponent<RectTransform>();
 
@@ -520,12 +517,10 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
         // Reset objects
         resetObjects();
 
-        int chapter = -1;
-
         // Levels are grouped in chapters of 25, counted from 0. Level 1 is chapter 0, level 26 is
         // chapter 1, and level 100 is chapter 3. The chapter picks the BackgroundImageN and
         // WaveImageN resources, numbered from 1.
-        chapter = (GameManager.Instance.selectedLevel - 1) / 25;
+        int chapter = (GameManager.Instance.selectedLevel - 1) / 25;
 
         int lastplayedChapter = (GameManager.Instance.lastSelectedLevel - 1) / 25;
 
@@ -778,9 +773,7 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
         // Stops the wave's looping tweens, including the displayMonsters timer. Anything the wave
         // has not yet passed is shown by the loop below.
         iTween.Stop(waveObj);
-        int chapter = -1;
-
-        chapter = (GameManager.Instance.selectedLevel - 1) / 25;
+        int chapter = (GameManager.Instance.selectedLevel - 1) / 25;
 
         // Only chapter 0 keeps the wave visible after the intro.
         if (chapter == 0)
@@ -979,7 +972,6 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
         gameOverPanelDisplayed = true;
         bool success = GameManager.Instance.isSuccess;
 
-        bool adMobEnabled = false;
         if (success)
         {
             // Tube and bubble effects start 0.7 s later, once the panel is in place.
@@ -1221,8 +1213,6 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
 
     IEnumerator updateScoreDisplay()
     {
-
-        float waitTime = 1.5f / timeTaken;
 
         if (scoreText && timeText)
         {
@@ -1940,8 +1930,6 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
                         timerText.text = remainingTime.ToString();
                     }
 
-                    int spikyCrowning = 0;
-
                     // Plays the warning sound once, at the 3-second mark. timerSoundStarted stops
                     // it from restarting every frame after that.
                     if (remainingTime <= 3 && !timerSoundStarted)
@@ -1975,7 +1963,6 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
             // The flag is cleared before the reload so the skip is handled only once.
             if (GameManager.Instance.skipDone)
             {
-                int l =  GameManager.Instance.selectedLevel;
                 GameManager.Instance.skipDone = false;
                 GameManager.Instance.LoadScene();
             }

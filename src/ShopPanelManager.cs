@@ -201,9 +201,7 @@ public class ShopPanelManager : MonoBehaviour
                 amount = price.MarketPriceMicros;
             }
         }
-        string bought = amount.ToString();
-
-        return bought;
+        return amount.ToString();
     }
 
     /// <summary>

@@ -15,7 +15,6 @@ public class SpikyCollide : MonoBehaviour
     void OnTriggerEnter2D(Collider2D other)
     {
         Collider2D otherCollider = other.GetComponent<Collider2D>();
-        BallController be = other.GetComponent<BallController>();
         // Stops on every trigger, whether or not the other collider is tagged "Ball".
         iTween.Stop(this.gameObject);
         Debug.Log("iTween Stop called");
