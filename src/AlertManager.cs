@@ -2,12 +2,12 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shows one alert by toggling its panels each frame according to alert1, and destroys its own
+/// Shows one alert by toggling its panels each frame according to currentAlert, and destroys its own
 /// GameObject once the player answers or a collision occurs.
 /// </summary>
 public class AlertManager : MonoBehaviour {
 
-	int alert1;
+	int currentAlert;
 	public GameObject snailPanel;
 	public GameObject msgPanel;
 	public GameObject yesPanel;
@@ -29,7 +29,7 @@ public class AlertManager : MonoBehaviour {
 		if (msgPanel != null && yesPanel != null && okPanel != null && skipOkPanel != null
 			    && snailPanel != null && shieldPanel != null && shieldOkPanel != null&& 
 			skipPanel != null && abortGamePanel != null && abortOkPanel != null) {
-			switch (alert1) {
+			switch (currentAlert) {
 				case (int)_Enums.AlertType.ABORT_LEVEL:
 				case (int)_Enums.AlertType.ABORT_QUIT_GAME:
 					mainPanel1.SetActive (false);
@@ -109,8 +109,8 @@ public class AlertManager : MonoBehaviour {
 
 		// A collision dismisses every alert except the skip prompt, which stays open until
 		// answered.
-		if (Singleton<GameManager>.Instance.collisionOccurred && alert1 != (int)_Enums.AlertType.SKIP) {
-			Debug.Log ("Went into cleanup alert = " + alert1);
+		if (Singleton<GameManager>.Instance.collisionOccurred && currentAlert != (int)_Enums.AlertType.SKIP) {
+			Debug.Log ("Went into cleanup alert = " + currentAlert);
 			cleanup ();
 		}
 	}
@@ -119,7 +119,7 @@ public class AlertManager : MonoBehaviour {
 	/// Sets which alert to show and creates the Utility used by the button handlers.
 	/// </summary>
 	void TheStart(_Enums.AlertType alertType) {
-		alert1 = (int) alertType;
+		currentAlert = (int) alertType;
 		util = new Utility ();
 	}
 
@@ -131,7 +131,7 @@ public class AlertManager : MonoBehaviour {
 
 	public void onAbortGameOk() {
 		Singleton<GameManager>.Instance.playButtonClick ();
-		switch (alert1) {
+		switch (currentAlert) {
 			case (int)_Enums.AlertType.ABORT_QUIT_GAME:
 				util.loadMainMenu ();
 				break;

@@ -49,11 +49,11 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 	/// as completed.
 	/// </summary>
 	public void ProcessLoadedAchievements(IAchievement[] achievements) {
-		// done4 tracks the four world star achievements, done1 the four world-complete ones and
-		// done the five happy bubble monster tiers.
-		bool[] done4 = new bool[4];
-		bool[] done1 = new bool[4];
-		bool[] done = new bool[5];
+		// Each flag marks an achievement found in the server list: the four world star ones, the four
+		// world-complete ones and the five happy bubble monster tiers.
+		bool[] worldStarsDone = new bool[4];
+		bool[] worldCompleteDone = new bool[4];
+		bool[] happyMonstersDone = new bool[5];
 		bool spikyDone = false;
 		bool magicDone = false;
 
@@ -67,7 +67,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 						if(!a.completed) {
 							Singleton<GameManager>.Instance.worldCompleteAchVerify [0] = 0;
 						}
-						done1 [0] = true;
+						worldCompleteDone [0] = true;
 						break;
 						}
 				case "YOUR_ACHIEVEMENT_ID_HAPPY_BUBBLE_MONSTERS_5":
@@ -75,7 +75,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 						if(!a.completed) {
 							Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [4] = 0;
 						}
-						done[4] = true;
+						happyMonstersDone[4] = true;
 						break;
 						}
 				case "YOUR_ACHIEVEMENT_ID_HAPPY_BUBBLE_MONSTERS_4":
@@ -83,7 +83,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 						if(!a.completed) {
 							Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [3] = 0;
 						}
-						done[3] = true;
+						happyMonstersDone[3] = true;
 						break;
 						}
 				case "YOUR_ACHIEVEMENT_ID_HAPPY_BUBBLE_MONSTERS_3":
@@ -91,7 +91,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 						if(!a.completed) {
 							Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [2] = 0;
 						}
-						done[2] = true;
+						happyMonstersDone[2] = true;
 						break;
 						}
 				case "YOUR_ACHIEVEMENT_ID_WORLD_4_STARS":
@@ -99,7 +99,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 						if(!a.completed) {
 							Singleton<GameManager>.Instance.stars75ListAchVerify [3] = 0;
 						}
-						done4[3] = true;
+						worldStarsDone[3] = true;
 						break;
 						}
 				case "YOUR_ACHIEVEMENT_ID_WORLD_3_STARS":
@@ -107,7 +107,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 						if(!a.completed) {
 							Singleton<GameManager>.Instance.stars75ListAchVerify [2] = 0;
 						}
-						done4[2] = true;
+						worldStarsDone[2] = true;
 						break;
 						}
 				case "YOUR_ACHIEVEMENT_ID_WORLD_2_STARS":
@@ -115,7 +115,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 						if(!a.completed) {
 							Singleton<GameManager>.Instance.stars75ListAchVerify [1] = 0;
 						}
-						done4[1] = true;
+						worldStarsDone[1] = true;
 						break;
 						}
 				case "YOUR_ACHIEVEMENT_ID_WORLD_1_STARS":
@@ -123,7 +123,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 						if(!a.completed) {
 							Singleton<GameManager>.Instance.stars75ListAchVerify [0] = 0;
 						}
-						done4[0] = true;
+						worldStarsDone[0] = true;
 						break;
 						}
 				case "YOUR_ACHIEVEMENT_ID_WORLD_4_COMPLETE":
@@ -131,7 +131,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 						if(!a.completed) {
 							Singleton<GameManager>.Instance.worldCompleteAchVerify [3] = 0;
 						}
-						done1[3] = true;
+						worldCompleteDone[3] = true;
 						break;
 						}
 				case "YOUR_ACHIEVEMENT_ID_WORLD_3_COMPLETE":
@@ -139,7 +139,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 						if(!a.completed) {
 							Singleton<GameManager>.Instance.worldCompleteAchVerify [2] = 0;
 						}
-						done1[2] = true;
+						worldCompleteDone[2] = true;
 						break;
 						}
 				case "YOUR_ACHIEVEMENT_ID_WORLD_2_COMPLETE":
@@ -147,7 +147,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 						if(!a.completed) {
 							Singleton<GameManager>.Instance.worldCompleteAchVerify [1] = 0;
 						}
-						done1[1] = true;
+						worldCompleteDone[1] = true;
 						break;
 						}
 				case "YOUR_ACHIEVEMENT_ID_HAPPY_BUBBLE_MONSTERS_2":
@@ -155,7 +155,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 						if(!a.completed) {
 							Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [1] = 0;
 						}
-						done[1] = true;
+						happyMonstersDone[1] = true;
 						break;
 						}
 				case "YOUR_ACHIEVEMENT_ID_HAPPY_BUBBLE_MONSTERS_1":
@@ -163,7 +163,7 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 						if(!a.completed) {
 							Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [0] = 0;
 						}
-						done[0] = true;
+						happyMonstersDone[0] = true;
 						break;
 						}
 				case "YOUR_ACHIEVEMENT_ID_SPIKY_BEATEN":
@@ -187,15 +187,15 @@ public class AndroidLeaderboardManager : Singleton<AndroidLeaderboardManager> {
 		}
 		// Anything absent from the server list is treated as not yet reported.
 		for(int i1=0;i1<4;i1++) {
-			if (!done4 [i1]) {
+			if (!worldStarsDone [i1]) {
 				Singleton<GameManager>.Instance.stars75ListAchVerify [i1] = 0;
 			}
-			if (!done1 [i1]) {
+			if (!worldCompleteDone [i1]) {
 				Singleton<GameManager>.Instance.worldCompleteAchVerify [i1] = 0;
 			}
 		}
 		for(int i2=0;i2<5;i2++) {
-			if (!done [i2]) {
+			if (!happyMonstersDone [i2]) {
 				if (i2 == 0) { 
 					Singleton<GameManager>.Instance.happyBubbleMonstersCountAchVerify [0] = 0;
 				}

@@ -24,7 +24,7 @@ public class BackgroundStretch : MonoBehaviour {
 			float width = Screen.width/ ( 1f * Screen.height);
 			width *= Camera.main.orthographicSize * 2;
 
-			float height = Camera.main.orthographicSize * 2.0f /sr.GetComponent<Renderer>().bounds.size.y;
+			float heightScale = Camera.main.orthographicSize * 2.0f /sr.GetComponent<Renderer>().bounds.size.y;
 			float scale = 0f;
 			if(Screen.height > Screen.width)
 				scale = width / sr.GetComponent<Renderer>().bounds.size.x;
@@ -34,7 +34,7 @@ public class BackgroundStretch : MonoBehaviour {
 				scale = 1.5f;
 			}
 
-			transform.localScale = new Vector3(scale, height, 1);
+			transform.localScale = new Vector3(scale, heightScale, 1);
 			resizeDone = true;
 		}
 

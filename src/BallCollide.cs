@@ -36,7 +36,7 @@ public class BallCollide : MonoBehaviour {
 	}
 
 	void OnTriggerEnter2D(Collider2D other) {
-		Collider2D thisCollider = other.GetComponent<Collider2D> ();
+		Collider2D otherCollider = other.GetComponent<Collider2D> ();
 		BallController bctrl = other.GetComponent<BallController> ();
 		bool shieldMarked = false;
 		try {
@@ -48,9 +48,9 @@ public class BallCollide : MonoBehaviour {
 		}
 		// Only Ball and Spiky hits count, and neither side may carry a shield; a missing
 		// BallController on the other object counts as unshielded.
-		if (thisCollider.tag.Equals("Ball") || thisCollider.tag.Equals("Spiky")) {
+		if (otherCollider.tag.Equals("Ball") || otherCollider.tag.Equals("Spiky")) {
 			if (!ballController.shieldMarked && ! shieldMarked) {
-				if (thisCollider.tag.Equals ("Spiky")) {
+				if (otherCollider.tag.Equals ("Spiky")) {
 					// A Spiky hit also clears ballClicked before the status update runs.
 					ballController.ballClicked = false;
 				}

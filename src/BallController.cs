@@ -18,8 +18,8 @@ public class BallController : MonoBehaviour {
     public Rigidbody rb;
     private LevelManager levelParent;
     private LevelManager levelMgr;
-    private static object _lock1 = new object();
-    private static object _lock2 = new object();
+    private static object statusLock = new object();
+    private static object shieldLock = new object();
     private Quaternion qStart;
     private Quaternion qEnd;
     private Image ballImage;
@@ -35,8 +35,8 @@ public class BallController : MonoBehaviour {
     public Sprite ballMovingArc;
     public GameObject collisionEffect;
     private GameObject collisionClone;
-    private Sprite s;
-    private Sprite a;
+    private Sprite smileSprite;
+    private Sprite movingArcSprite;
 
 	// Use this for initialization
 	void Start () {
@@ -78,9 +78,9 @@ public class BallController : MonoBehaviour {
         // pitch makes each ball sound different.
         ballClickAudio.volume = ballClickAudio.volume + 0.8f;
         ballClickAudio.pitch = UnityEngine.Random.Range (0.7f, 1.5f);
-        s = ballImageSmile;
+        smileSprite = ballImageSmile;
         if (Singleton<GameManager>.Instance.selectedLevel <= 15) {
-            a = ballMovingArc;
+            movingArcSprite = ballMovingArc;
         }
     }
     
@@ -145,7 +145,7 @@ public class BallController : MonoBehaviour {
             }
             ballClicked = true;
             Singleton<GameManager>.Instance.oneBallClicked = true;
-            ballImage.sprite = s;
+            ballImage.sprite = smileSprite;
             int waitForSuccessTime = waitTimeForSuccess();
             // This success report is cancelled through cancelSuccessInvoke if a collision comes
             // first.
@@ -164,9 +164,9 @@ public class BallController : MonoBehaviour {
             }
             if (Singleton<GameManager>.Instance.selectShield)
             {
-                // _lock2 is static, so it is shared by every ball. shieldMarked keeps one ball
+                // shieldLock is static, so it is shared by every ball. shieldMarked keeps one ball
                 // from using up more than one booster.
-                lock (_lock2)
+                lock (shieldLock)
                 {
                     if (!shieldMarked)
                     {
@@ -194,16 +194,16 @@ public class BallController : MonoBehaviour {
                 iTween.RotateBy(ballImgObj, iTween.Hash("z", 2.0f));
                 // This flag turns true when any ball is still unclicked. So endTime is recorded
                 // only when the last ball starts.
-                bool allBallsClicked = false;
+                bool anyBallUnclicked = false;
                 foreach (GameObject b in levelMgr.balls)
                 {
                     BallController bc = b.GetComponent<BallController>();
                     if (!bc.ballClicked)
                     {
-                        allBallsClicked = true;
+                        anyBallUnclicked = true;
                     }
                 }
-                if (!allBallsClicked)
+                if (!anyBallUnclicked)
                 {
                     levelMgr.endTime = Time.time;
                 }
@@ -219,13 +219,13 @@ public class BallController : MonoBehaviour {
         Singleton<GameManager>.Instance.oneBallClicked = true;
         ballImage.sprite = ballImageSmile;
         if (Singleton<GameManager>.Instance.selectedLevel <= 15) {
-            ballPathImage.sprite = a;
+            ballPathImage.sprite = movingArcSprite;
         }
         Invoke("setMoveSuccessful", waitForSuccessTime);
     }
 
     private void setBallPathImage() {
-        ballPathImage.sprite = a;
+        ballPathImage.sprite = movingArcSprite;
     }
 
     private void setBallSmileImage() {
@@ -267,11 +267,11 @@ public class BallController : MonoBehaviour {
         }
         // Explode runs at 0.8 s, after the ball image has been hidden.
         Invoke("Explode", 0.8f); // EXPLODE
-        playFailedsound();
+        playFailedSound();
         iTween.ShakePosition(levelMgr.levelPanel, new Vector3(-0.1f, 0f, 0f), 0.4f);
     }
 
-    private void playFailedsound() {
+    private void playFailedSound() {
         levelMgr.soundPlayer.playFailSound();
     }
 
@@ -334,7 +334,7 @@ public class BallController : MonoBehaviour {
     }
     // synchronized method
     public void setStatus(bool success, GameObject explosionObj) {
-        lock (_lock1) {
+        lock (statusLock) {
             if (moveSuccessful == collisionOccurred)
             {
                 // Success counts only if no collision has happened anywhere in the level.

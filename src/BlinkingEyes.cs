@@ -18,8 +18,8 @@ public class BlinkingEyes : MonoBehaviour {
     private float currTime;
     private float currPupilTime;
     public GameObject ballImage;
-    private FrontPageBall ballCtrl;
-    private BallController ballCtrl1;
+    private FrontPageBall frontPageBall;
+    private BallController ballController;
     public bool frontPage;
     public bool ballClicked;
     public GameObject fullEyes;
@@ -104,26 +104,26 @@ public class BlinkingEyes : MonoBehaviour {
         pupilMoving = false;
         // The matching FrontPageBall or BallController must sit on this same object.
         if (frontPage) {
-            ballCtrl = transform.GetComponent<FrontPageBall>();
+            frontPageBall = transform.GetComponent<FrontPageBall>();
         }
         else {
-            ballCtrl1 = transform.GetComponent<BallController>();
+            ballController = transform.GetComponent<BallController>();
         }
 
         if (frontPage) {
-            ballClicked = ballCtrl.ballClicked;
+            ballClicked = frontPageBall.ballClicked;
         }
         else {
-            ballClicked = ballCtrl1.ballClicked;
+            ballClicked = ballController.ballClicked;
         }
     }
 
     void Update () {
         if (frontPage) {
-            ballClicked = ballCtrl.ballClicked;
+            ballClicked = frontPageBall.ballClicked;
         }
         else {
-            ballClicked = ballCtrl1.ballClicked;
+            ballClicked = ballController.ballClicked;
         }
         // Once the ball is clicked and the eyes are hidden, nothing more runs.
         if (ballClicked && blinkingEyesDisabled)
@@ -179,18 +179,18 @@ public class BlinkingEyes : MonoBehaviour {
                 iTween.MoveTo(eyeObj, iTween.Hash("x", x, "y", y, "time", 0.1f, "delay", 2f, "easetype", "linear", "islocal", true));
             } else {
                 if (child2.gameObject.name.Contains("pupil_1")) {
-                    GameObject pupil_2 = child2.gameObject;
-                    float x = pupil_2.transform.localPosition.x;
-                    float y = pupil_2.transform.localPosition.y;
-                    iTween.MoveTo(pupil_2, iTween.Hash("x", x + pupilX, "y", y + pupilY, "time", 0.1f, "easetype", "linear", "islocal", true));
-                    iTween.MoveTo(pupil_2, iTween.Hash("x", x, "y", y, "time", 0.1f, "delay", 2f, "easetype", "linear", "islocal", true));
+                    GameObject pupil1 = child2.gameObject;
+                    float x = pupil1.transform.localPosition.x;
+                    float y = pupil1.transform.localPosition.y;
+                    iTween.MoveTo(pupil1, iTween.Hash("x", x + pupilX, "y", y + pupilY, "time", 0.1f, "easetype", "linear", "islocal", true));
+                    iTween.MoveTo(pupil1, iTween.Hash("x", x, "y", y, "time", 0.1f, "delay", 2f, "easetype", "linear", "islocal", true));
                 }
                 if (child2.gameObject.name.Contains("pupil_2")) {
-                    GameObject pupil_1 = child2.gameObject;
-                    float x = pupil_1.transform.localPosition.x;
-                    float y = pupil_1.transform.localPosition.y;
-                    iTween.MoveTo(pupil_1, iTween.Hash("x", x + pupilX, "y", y + pupilY, "time", 0.1f, "easetype", "linear", "islocal", true));
-                    iTween.MoveTo(pupil_1, iTween.Hash("x", x, "y", y, "time", 0.1f, "delay", 2f, "easetype", "linear", "islocal", true));
+                    GameObject pupil2 = child2.gameObject;
+                    float x = pupil2.transform.localPosition.x;
+                    float y = pupil2.transform.localPosition.y;
+                    iTween.MoveTo(pupil2, iTween.Hash("x", x + pupilX, "y", y + pupilY, "time", 0.1f, "easetype", "linear", "islocal", true));
+                    iTween.MoveTo(pupil2, iTween.Hash("x", x, "y", y, "time", 0.1f, "delay", 2f, "easetype", "linear", "islocal", true));
                 }
             }
         }

@@ -23,7 +23,7 @@ public class DirectionHighlight : MonoBehaviour
     private Image ballPathImage;
     private RectTransform rt;
     private Quaternion q;
-    private Quaternion q1;
+    private Quaternion swingRotation;
     public float lastZ;
     private int count = 0;
     public int showCountTmp = 0;
@@ -51,11 +51,11 @@ public class DirectionHighlight : MonoBehaviour
     {
         if (Singleton<GameManager>.Instance.isPlaying && !ballCtrl.ballClicked) {
             startTime += Time.deltaTime;
-            lastZ = q1.z;
-            q1 = Quaternion.Lerp(qStart, qEnd, (Mathf.Sin(startTime * speed) + 1.0f) / 2.0f);
+            lastZ = swingRotation.z;
+            swingRotation = Quaternion.Lerp(qStart, qEnd, (Mathf.Sin(startTime * speed) + 1.0f) / 2.0f);
             // For a rotation about z, q.z = sin(θ/2). So |q.z| < 0.5 means |θ| < 60°, and a
             // falling z means it is swinging towards negative angles.
-            if (q1.z < lastZ && q1.z < 0.5 && q1.z > -0.5) {
+            if (swingRotation.z < lastZ && swingRotation.z < 0.5 && swingRotation.z > -0.5) {
                 if (!showing) {
                     showCountTmp += 1;
                 }
@@ -64,7 +64,7 @@ public class DirectionHighlight : MonoBehaviour
                 // With showCount 8, the arrow first shows on the 8th pass. Resetting to 1 below
                 // means it then shows every 7 passes.
                 if (showCountTmp >= showCount) {
-                    transform.rotation = q1;
+                    transform.rotation = swingRotation;
                     if (invisible) {
                         iTween.ColorTo(ballImgObj, iTween.Hash("a", 255, "time", 0.01f));
                         invisible = false;

@@ -61,9 +61,9 @@ public class GemCollider : MonoBehaviour {
 	/// for the ball this gem is tied to.
 	/// </summary>
 	void OnTriggerEnter2D (Collider2D other) {
-		BallController pc = other.GetComponent<BallController> (); // Ball controller of the ball
+		BallController otherBallController = other.GetComponent<BallController> (); // Ball controller of the ball
 
-		if (pc.GetInstanceID() == ballController.GetInstanceID()) {
+		if (otherBallController.GetInstanceID() == ballController.GetInstanceID()) {
 			instantiateStarEffect ();
 		} else {
 			instantiateSmokeEffect ();

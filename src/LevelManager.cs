@@ -27,7 +27,7 @@ public class LevelManager : MonoBehaviour
 	public int numCoolBallsClicked;
 
 	private string resToLoad;
-	private static readonly object _lock2 = new object ();
+	private static readonly object ballsClickedLock = new object ();
 	
 	
 	//Initialize the game with a new level
@@ -252,8 +252,8 @@ public class LevelManager : MonoBehaviour
 			iTween.ColorTo (snailShield, iTween.Hash ("a", 0, "time", 0.6f));
 			Destroy (snailShield, 0.8f);
 			foreach (GameObject ball in balls) {
-				BallController bCscript = ball.GetComponent<BallController> ();
-				bCscript.speed = bCscript.speed / 2;
+				BallController ballController = ball.GetComponent<BallController> ();
+				ballController.speed = ballController.speed / 2;
 			}
 			soundPlayer.playSnailShieldUsedSound ();
 			ppmScript = levelComponents.GetComponentInChildren<PlayPanelManager> ();
@@ -275,7 +275,7 @@ public class LevelManager : MonoBehaviour
 	{
 		// statusSet makes the outcome final. After the first collision or the last ball, later
 		// calls change nothing.
-		lock (_lock2) {
+		lock (ballsClickedLock) {
 			if (!statusSet) {
 				if (collisionOccurred) {
 					Singleton<GameManager>.Instance.isSuccess = false;
@@ -299,9 +299,9 @@ public class LevelManager : MonoBehaviour
 							endTime = Time.time;
 						}
 						// Elapsed seconds are truncated, so 12.7 s passes 12 to updateScore.
-						int additionalTime = (int)(endTime - startTime);
+						int timeTaken = (int)(endTime - startTime);
 						Singleton<GameManager>.Instance.happyBubbleMonstersCountAch += numBallsClicked;
-						Singleton<GameManager>.Instance.updateScore (additionalTime, starsTaken);
+						Singleton<GameManager>.Instance.updateScore (timeTaken, starsTaken);
 						// The panel appears at 0.3 s, before levelComplete runs at 5 s.
 						Invoke ("displayGameOverPanel", 0.3f);
 						Singleton<AndroidLeaderboardManager>.Instance.reportScore (Singleton<GameManager>.Instance.getTotalScore ());
@@ -363,10 +363,10 @@ public class LevelManager : MonoBehaviour
 				helpPanel.transform.SetParent (canvas.transform, false);
 				helpPanel.transform.SetAsLastSibling ();
 			}
-			float destPos = helpPanel.transform.GetComponent<RectTransform> ().anchoredPosition.x;
-			destPos -= 600f;
+			float startX = helpPanel.transform.GetComponent<RectTransform> ().anchoredPosition.x;
+			startX -= 600f;
 			// The panel slides in from 600 units to the left of its resting position.
-			iTween.MoveFrom (helpPanel, iTween.Hash ("x", destPos, "time", .4f));
+			iTween.MoveFrom (helpPanel, iTween.Hash ("x", startX, "time", .4f));
 		}
 	}
 	private void cleanup ()

@@ -94,10 +94,10 @@ public class LevelSelectionGrid : MonoBehaviour
         // per skip.
         if (Singleton<GameManager>.Instance.skipDone)
         {
-            int tmpLevelReach = Singleton<GameManager>.Instance.selectedLevel;
+            int selectedLevel = Singleton<GameManager>.Instance.selectedLevel;
             // Maps a 1-based level to its 1-based page. With 20 buttons per page, level 20 gives
             // (19/20)+1 = 1 and level 21 gives (20/20)+1 = 2.
-            levelPageNum = ((tmpLevelReach - 1) / levelButtonsArr.Length) + 1;
+            levelPageNum = ((selectedLevel - 1) / levelButtonsArr.Length) + 1;
             loadLevelSelectionGrid(-1);
             Singleton<GameManager>.Instance.skipDone = false;
         }
@@ -122,8 +122,8 @@ public class LevelSelectionGrid : MonoBehaviour
         Singleton<GameManager>.Instance.pauseMenuBackMusic();
         numPages = 5;
 
-        int tmpLevelReach = Singleton<GameManager>.Instance.selectedLevel;
-        levelPageNum = ((tmpLevelReach - 1) / levelButtonsArr.Length) + 1;
+        int selectedLevel = Singleton<GameManager>.Instance.selectedLevel;
+        levelPageNum = ((selectedLevel - 1) / levelButtonsArr.Length) + 1;
         loadLevelSelectionGrid(-1);
 
         //ACHIEVEMENT PANEL
@@ -779,7 +779,7 @@ public class LevelSelectionGrid : MonoBehaviour
     }
 
 
-    private void loadLevel1(int level)
+    private void loadLevel(int level)
     {
 
         // Only levels from 1 to max + 1 can be played. Anything else shows the error message with
@@ -858,7 +858,7 @@ public class LevelSelectionGrid : MonoBehaviour
         }
         else
         {
-            loadLevel1(level);
+            loadLevel(level);
         }
     }
 

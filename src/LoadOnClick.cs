@@ -173,13 +173,13 @@ public class LoadOnClick : MonoBehaviour {
 		fPageBallCtrl.ballClicked = true;
 	}
 
-	void rotateLeaves (GameObject greeanLeaves){
+	void rotateLeaves (GameObject greenLeaves){
 		// Each pair of RotateAdd calls cancels out, so the leaves return to their starting
 		// rotation after 6s.
-		iTween.RotateAdd (greeanLeaves, iTween.Hash ("x", 10f, "y", 15f, "z", 5f, "time", 1.5f, "easetype", "linear"));
-		iTween.RotateAdd (greeanLeaves, iTween.Hash ("x", -10f, "y", -15f, "z", -5f, "time", 1.5f, "delay", 1.5f, "easetype", "linear"));
-		iTween.RotateAdd (greeanLeaves, iTween.Hash ("x", 15f, "y", 15f, "z", 5f, "time", 1.5f, "delay", 3f, "easetype", "linear"));
-		iTween.RotateAdd (greeanLeaves, iTween.Hash ("x", -15f, "y", -15f, "z", -5f, "time", 1.5f, "delay", 4.5f, "easetype", "linear"));
+		iTween.RotateAdd (greenLeaves, iTween.Hash ("x", 10f, "y", 15f, "z", 5f, "time", 1.5f, "easetype", "linear"));
+		iTween.RotateAdd (greenLeaves, iTween.Hash ("x", -10f, "y", -15f, "z", -5f, "time", 1.5f, "delay", 1.5f, "easetype", "linear"));
+		iTween.RotateAdd (greenLeaves, iTween.Hash ("x", 15f, "y", 15f, "z", 5f, "time", 1.5f, "delay", 3f, "easetype", "linear"));
+		iTween.RotateAdd (greenLeaves, iTween.Hash ("x", -15f, "y", -15f, "z", -5f, "time", 1.5f, "delay", 4.5f, "easetype", "linear"));
 		iTween.ScaleTo (zitty, iTween.Hash ("x", 1.03f, "y", 1.03f, "time", 0.5f, "easetype", "linear"));
 		iTween.ScaleTo (zitty, iTween.Hash ("x", 0.97f, "y", 0.97f, "time", 0.5f, "delay", 0.5f, "easetype", "linear"));
 		iTween.ScaleTo (zitty, iTween.Hash ("x", 1.03f, "y", 1.03f, "time", 0.5f, "delay", 1f, "easetype", "linear"));
@@ -192,8 +192,8 @@ public class LoadOnClick : MonoBehaviour {
 		// 499.
 		int randomX = Mathf.FloorToInt (Random.Range (-250f,250f));
 		int randomY = Mathf.FloorToInt (Random.Range (100f, 500f));
-		RectTransform rectRansform = tmpStar.GetComponent<RectTransform>();
-		rectRansform.anchoredPosition = new Vector2(randomX, randomY);
+		RectTransform rectTransform = tmpStar.GetComponent<RectTransform>();
+		rectTransform.anchoredPosition = new Vector2(randomX, randomY);
 	}
 
 	public void playPressed(){

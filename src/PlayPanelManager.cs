@@ -522,7 +522,7 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
         // WaveImageN resources, numbered from 1.
         int chapter = (GameManager.Instance.selectedLevel - 1) / 25;
 
-        int lastplayedChapter = (GameManager.Instance.lastSelectedLevel - 1) / 25;
+        int lastPlayedChapter = (GameManager.Instance.lastSelectedLevel - 1) / 25;
 
         bool showSwirl = false;
 
@@ -556,7 +556,7 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
         // The chapter's particle system is swapped only when the chapter changes or none is active
         // yet, so replaying inside a chapter keeps the running effect. particlesSystems needs 4
         // entries, one per chapter.
-        if (chapter != lastplayedChapter || activeParticleSystem == null || showSwirl)
+        if (chapter != lastPlayedChapter || activeParticleSystem == null || showSwirl)
         {
             for (int i = 0; i < 4; i++)
             {
@@ -947,16 +947,16 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
     /// </summary>
     public void setGameOverAsLastSibling()
     {
-        List<Transform> objectsToDestroy = new List<Transform>();
+        List<Transform> objectsToMove = new List<Transform>();
         GameObject obj = transform.parent.gameObject;
         foreach (Transform child in obj.transform)
         {
             if (child.gameObject.name.Contains("red_pend") || child.gameObject.name.Contains("StarPoints_Panel") || child.gameObject.name.Contains("fish") || child.gameObject.name.Contains("Spiky"))
             {
-                objectsToDestroy.Add(child);
+                objectsToMove.Add(child);
             }
         }
-        foreach (Transform child in objectsToDestroy)
+        foreach (Transform child in objectsToMove)
         {
             child.SetParent(transform);
         }
@@ -1608,45 +1608,45 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
                         {
                             if (grandChild.gameObject.name == "Stars" && grandChild.gameObject.activeSelf)
                             {
-                                foreach (Transform child5 in grandChild)
+                                foreach (Transform greatGrandChild in grandChild)
                                 {
-                                    if (child5.gameObject.name == "Score")
+                                    if (greatGrandChild.gameObject.name == "Score")
                                     {
-                                        Text levelMessage = child5.gameObject.GetComponent<Text>();
+                                        Text levelMessage = greatGrandChild.gameObject.GetComponent<Text>();
                                         levelMessage.text = "Level " + GameManager.Instance.selectedLevel
                                         + " complete!";
 
                                     }
-                                    if (child5.name == "star1")
+                                    if (greatGrandChild.name == "star1")
                                     {
 
                                         // The first star always animates. Stars 2 and 3 follow 0.3
                                         // s and 0.6 s later and only if earned. Unearned ones get
                                         // the empty sprite. scaleFirst swaps in the full sprite
                                         // when each finishes.
-                                        iTween.ScaleTo(child5.gameObject, iTween.Hash("x", 1f, "y", 1f, "time", 0.1f, "oncomplete", "scaleFirst", "oncompletetarget", this.gameObject, "oncompleteparams", child5.gameObject, "easetype", "easeOutExpo"));
+                                        iTween.ScaleTo(greatGrandChild.gameObject, iTween.Hash("x", 1f, "y", 1f, "time", 0.1f, "oncomplete", "scaleFirst", "oncompletetarget", this.gameObject, "oncompleteparams", greatGrandChild.gameObject, "easetype", "easeOutExpo"));
                                     }
 
-                                    if (child5.name == "star2")
+                                    if (greatGrandChild.name == "star2")
                                     {
                                         if (levelManager.starsTaken > 1)
                                         {
-                                            iTween.ScaleTo(child5.gameObject, iTween.Hash("x", 1f, "y", 1f, "time", 0.1f, "delay", 0.3f, "oncomplete", "scaleFirst", "oncompletetarget", this.gameObject, "oncompleteparams", child5.gameObject, "easetype", "easeOutExpo"));
+                                            iTween.ScaleTo(greatGrandChild.gameObject, iTween.Hash("x", 1f, "y", 1f, "time", 0.1f, "delay", 0.3f, "oncomplete", "scaleFirst", "oncompletetarget", this.gameObject, "oncompleteparams", greatGrandChild.gameObject, "easetype", "easeOutExpo"));
                                         }
                                         else
                                         {
-                                            child5.gameObject.GetComponent<Image>().sprite = emptyStar;
+                                            greatGrandChild.gameObject.GetComponent<Image>().sprite = emptyStar;
                                         }
                                     }
-                                    if (child5.name == "star3")
+                                    if (greatGrandChild.name == "star3")
                                     {
                                         if (levelManager.starsTaken > 2)
                                         {
-                                            iTween.ScaleTo(child5.gameObject, iTween.Hash("x", 1f, "y", 1f, "time", 0.1f, "delay", 0.6f, "oncomplete", "scaleFirst", "oncompletetarget", this.gameObject, "oncompleteparams", child5.gameObject, "easetype", "easeOutExpo"));
+                                            iTween.ScaleTo(greatGrandChild.gameObject, iTween.Hash("x", 1f, "y", 1f, "time", 0.1f, "delay", 0.6f, "oncomplete", "scaleFirst", "oncompletetarget", this.gameObject, "oncompleteparams", greatGrandChild.gameObject, "easetype", "easeOutExpo"));
                                         }
                                         else
                                         {
-                                            child5.gameObject.GetComponent<Image>().sprite = emptyStar;
+                                            greatGrandChild.gameObject.GetComponent<Image>().sprite = emptyStar;
                                         }
                                     }
                                 }
@@ -1922,8 +1922,8 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
                         // Fraction of the countdown still left: 1 at the start and 0 when
                         // activeTime reaches maxTime. With maxTime 60 and 15 seconds used, the
                         // fill is 0.75.
-                        float percentComplete = 1 - activeTime / GameManager.Instance.maxTime;
-                        timerImage.fillAmount = Mathf.Lerp(0f, 1f, percentComplete);
+                        float fractionRemaining = 1 - activeTime / GameManager.Instance.maxTime;
+                        timerImage.fillAmount = Mathf.Lerp(0f, 1f, fractionRemaining);
                         // The ceiling keeps the label at 1 until the last fraction of a second has
                         // run out. With maxTime 60 and activeTime 59.2, the label reads 1, not 0.
                         remainingTime = Mathf.CeilToInt(GameManager.Instance.maxTime - activeTime);

@@ -86,13 +86,13 @@ public class PlayTutorial2 : MonoBehaviour {
 
         ballCtrlQ1 = ballObject1.GetComponent<RectTransform>().rotation;
         ballCtrlQ2 = ballObject2.GetComponent<RectTransform>().rotation;
-        // The loop variable hides the component's own transform. ppmScript stays null unless a
-        // child named with "LevelPanel" exists, and the call after the loop would then throw.
-        foreach (Transform transform in transform)
+        // ppmScript stays null unless a child named with "LevelPanel" exists, and the call after
+        // the loop would then throw.
+        foreach (Transform childTransform in transform)
         {
-            if (transform.gameObject.name.Contains("LevelPanel"))
+            if (childTransform.gameObject.name.Contains("LevelPanel"))
             {
-                ppmScript = transform.GetComponent<PlayPanelManager>();
+                ppmScript = childTransform.GetComponent<PlayPanelManager>();
             }
         }
 		ppmScript.hideBottomPanel();

@@ -15,7 +15,7 @@ public class PurchaseRemainingCoinsPanel : MonoBehaviour
     /// </summary>
     private void TheStart(int coins)
     {
-        Sprite spriteFroCoins = coins200;
+        Sprite spriteForCoins = coins200;
         coinsToBeBought = coins;
         string priceForItem = string.Empty;
         // These product id literals must stay identical to the coin pack constants in OBVOVANAssets,
@@ -23,32 +23,32 @@ public class PurchaseRemainingCoinsPanel : MonoBehaviour
         switch (coins)
         {
             case 200:
-                spriteFroCoins = coins200;
+                spriteForCoins = coins200;
                 priceForItem = purchaseMgr.getPriceForItem("com.sybedor.swaybods.currency_pack_200");
                 break;
             case 1000:
-                spriteFroCoins = coins1000;
+                spriteForCoins = coins1000;
                 priceForItem = purchaseMgr.getPriceForItem("com.sybedor.swaybods.currency_pack_1000");
                 break;
             case 2000:
-                spriteFroCoins = coins2000;
+                spriteForCoins = coins2000;
                 priceForItem = purchaseMgr.getPriceForItem("com.sybedor.swaybods.currency_pack_2000");
                 break;
             case 5000:
-                spriteFroCoins = coins5000;
+                spriteForCoins = coins5000;
                 priceForItem = purchaseMgr.getPriceForItem("com.sybedor.swaybods.currency_pack_5000");
                 break;
             case 20000:
-                spriteFroCoins = coins20000;
+                spriteForCoins = coins20000;
                 priceForItem = purchaseMgr.getPriceForItem("com.sybedor.swaybods.currency_pack_20000");
                 break;
             case 50000:
-                spriteFroCoins = coins50000;
+                spriteForCoins = coins50000;
                 priceForItem = purchaseMgr.getPriceForItem("com.sybedor.swaybods.currency_pack_50000");
                 break;
         }
         Debug.Log("coins = " + coins);
-        Debug.Log("spriteForCoins = " + spriteFroCoins);
+        Debug.Log("spriteForCoins = " + spriteForCoins);
         coinsPriceDisplay.text = priceForItem;
         coinsRequiredDisplay.text = "Insufficient coins! Purchase remaining " + coins + "  coins?";
     }
