@@ -787,16 +787,16 @@ public class LevelSelectionGrid : MonoBehaviour
         if (level <= Singleton<GameManager>.Instance.maxLevelAchieved + 1 && level >= 1)
         {
             Singleton<GameManager>.Instance.setLevel(level);
-            Utility s = new Utility();
+            Utility utility = new Utility();
             // Level 1 goes through the monster loader, and every other level loads the play scene
             // directly.
             if (level == 1)
             {
-                s.loadMonsterLoader();
+                utility.loadMonsterLoader();
             }
             else
             {
-                s.loadPlayScene();
+                utility.loadPlayScene();
             }
         }
         else

@@ -524,13 +524,13 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
 
         int lastPlayedChapter = (GameManager.Instance.lastSelectedLevel - 1) / 25;
 
-        bool showSwirl = false;
+        bool fromChapterStart = false;
 
         // Levels 1, 26, 51 and 76 are the first level of each chapter. Coming from one of them
         // forces the particle system to be switched again.
         if (GameManager.Instance.lastSelectedLevel == 1 || GameManager.Instance.lastSelectedLevel == 26 || GameManager.Instance.lastSelectedLevel == 51 || GameManager.Instance.lastSelectedLevel == 76)
         {
-            showSwirl = true;
+            fromChapterStart = true;
         }
 
         string backgroundPrefabLocation = "levels/BackgroundImage" + (chapter + 1);
@@ -556,7 +556,7 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
         // The chapter's particle system is swapped only when the chapter changes or none is active
         // yet, so replaying inside a chapter keeps the running effect. particlesSystems needs 4
         // entries, one per chapter.
-        if (chapter != lastPlayedChapter || activeParticleSystem == null || showSwirl)
+        if (chapter != lastPlayedChapter || activeParticleSystem == null || fromChapterStart)
         {
             for (int i = 0; i < 4; i++)
             {
@@ -1031,8 +1031,8 @@ public class PlayPanelManager : Singleton<PlayPanelManager>
 
                 if (ballController.speed <= 0.5f)
                 {
-                    string action = "A snail cannot be applied since the bubble monsters have reached their minimum speed.";
-                    loadErrorPanel(action);
+                    string message = "A snail cannot be applied since the bubble monsters have reached their minimum speed.";
+                    loadErrorPanel(message);
                     return;
                 }
 

@@ -220,39 +220,38 @@ public class ShopPanelManager : MonoBehaviour
             priceToShow = price.Price.ToString("0.00");
         }
         string currencyToShow = price.MarketCurrencyCode;
-        string bought;
+        string priceText;
         if (currencyToShow != null)
         {
-            bought = priceToShow;
+            priceText = priceToShow;
             // The currency code is prepended only when the price text does not already contain it,
             // so "USD 1.99" is not turned into "USD USD 1.99".
-            if (!bought.Contains(currencyToShow))
+            if (!priceText.Contains(currencyToShow))
             {
-                bought = currencyToShow + " " + priceToShow;
+                priceText = currencyToShow + " " + priceToShow;
             }
-            bought = bought.Trim();
+            priceText = priceText.Trim();
             // With an empty currency code, only the listed plain prices get a "$" prefix; any
             // other price is shown unchanged.
-            if
-            (currencyToShow.Length == 0)
+            if (currencyToShow.Length == 0)
             {
-                if (bought.CompareTo("1.99") == 0 ||
-                    bought.CompareTo("2.99") == 0 ||
-                    bought.CompareTo("4.99") == 0 ||
-                    bought.CompareTo("6.99") == 0 ||
-                    bought.CompareTo("0.99") == 0 ||
-                    bought.CompareTo("20.99") == 0 ||
-                    bought.CompareTo("30.99") == 0)
+                if (priceText.CompareTo("1.99") == 0 ||
+                    priceText.CompareTo("2.99") == 0 ||
+                    priceText.CompareTo("4.99") == 0 ||
+                    priceText.CompareTo("6.99") == 0 ||
+                    priceText.CompareTo("0.99") == 0 ||
+                    priceText.CompareTo("20.99") == 0 ||
+                    priceText.CompareTo("30.99") == 0)
                 {
-                    bought = "$" + priceToShow;
+                    priceText = "$" + priceToShow;
                 }
             }
         }
         else
         {
-            bought = priceToShow;
+            priceText = priceToShow;
         }
-        return bought;
+        return priceText;
     }
 
 	// Update is called once per frame
